@@ -1,0 +1,9 @@
+[System.Serializable]
+public enum HeroType
+{
+	NONE,
+
+	MALE,
+
+	FEMALE
+}

@@ -1,0 +1,8 @@
+public interface IOnLevelMouseHandler
+{
+	int GetOrder();
+
+	void MouseOver();
+
+	void MouseOut();
+}

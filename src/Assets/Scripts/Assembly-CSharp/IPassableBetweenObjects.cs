@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IPassableBetweenObjects
+{
+	void PassToSuccessor(MonoBehaviour successor);
+}

@@ -1,0 +1,4 @@
+public interface IResourceIndicator
+{
+	void UpdateCount(int value);
+}

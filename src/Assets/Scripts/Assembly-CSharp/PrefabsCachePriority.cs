@@ -1,0 +1,6 @@
+public enum PrefabsCachePriority
+{
+	Immidiate,
+	ASAP,
+	Slowly
+}

@@ -1,0 +1,6 @@
+public enum TaskCostType
+{
+	ResourceCost,
+	WorkerCost,
+	LevelGoalCost
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public enum TooltipResourceTextColor
+{
+	NeutralColor,
+	EnoughColor,
+	NotEnoughColor
+}

@@ -1,0 +1,9 @@
+[System.Serializable]
+public enum TooltipType
+{
+	SimpleTooltip,
+
+	InnerTooltip,
+
+	CloudTooltip
+}

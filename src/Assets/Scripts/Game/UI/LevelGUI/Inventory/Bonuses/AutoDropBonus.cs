@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "TimeManager/Bonus/AutoDrop", fileName = "AutoDropBonus")]
+public class AutoDropBonus : LevelBonus 
+{
+}

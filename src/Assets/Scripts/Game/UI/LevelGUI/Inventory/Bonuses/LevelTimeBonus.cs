@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "TimeManager/Bonus/Level Time Bonus", fileName = "LevelTimeBonus")]
+public class LevelTimeBonus : LevelBonus 
+{
+	public float AdditionalTime;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "TimeManager/Bonus/Restrict State Bonus", fileName = "RestrictStateBonus")]
+public class RestrictStateBonus : ModificatorBonus 
+{
+}

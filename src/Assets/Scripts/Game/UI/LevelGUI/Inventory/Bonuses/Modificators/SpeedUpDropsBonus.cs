@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "TimeManager/Bonus/SpeeUp Drops", fileName = "SpeedUpDropsBonus")]
+public class DropsSpeedUpBonus : ModificatorBonus 
+{
+	public float SpeedModifier; 
+}

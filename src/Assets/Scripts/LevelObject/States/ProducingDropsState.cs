@@ -1,0 +1,219 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[RequireComponent(typeof(LevelObjectTimer))]
+public class StateProducingDrops : StateWithDrops
+{
+    public int DropsID;
+    // Скрыты ли первоначально ресурсы до бонуса
+    [SerializeField]
+    private bool DropsAreHidden;
+    // Какой набор генерируемых ресурсов получим - сразу все или один из набора?
+    [SerializeField]
+    private DropsType ProducingType;
+    // Список генерируемых ресурсов.
+    [SerializeField]
+    private List<DropToProduce> DropsToProduce;
+    // Время генерации.
+    [SerializeField]
+    private float TimeToProduceDrops;
+
+    private Coroutine _generateCoroutine;
+    private HashSet<ShowHiddenDropsBonus> _activeBonuses;
+    private HashSet<DropsSpeedUpBonus> _activeBonuses2;
+
+    // Ссылка на компонент отсчета.
+    private LevelObjectTimer Timer;
+
+    public List<DropToProduce> GetDropsToProduce(bool includeHidden = false)
+    {
+        if (_activeBonuses == null)
+        {
+            _activeBonuses = new HashSet<ShowHiddenDropsBonus>();
+        }
+        Level.Instance.GetActiveBonuses<ShowHiddenDropsBonus>(LevelObject, ref _activeBonuses);
+        if (!includeHidden && DropsAreHidden && _activeBonuses.Count == 0)
+        {
+            return new List<DropToProduce>();
+        }
+        else
+        {
+            return DropsToProduce;
+        }
+           
+    }
+    public void SetDropsToProduce(List<DropToProduce> newDrops)
+    {
+        DropsToProduce = newDrops;
+    }
+    public DropsType GetProducingType()
+    {
+        return ProducingType;
+    }
+    public void SetProducingType(DropsType newType)
+    {
+        ProducingType = newType;
+    }
+    public float GetTimeToProduceDrops()
+    {
+        return TimeToProduceDrops;
+    }
+    public override void Awake()
+    {
+        base.Awake();
+        Drops.DropsID = DropsID;
+        Timer = GetComponent<LevelObjectTimer>();
+        foreach (DropToProduce drop in DropsToProduce)
+        {
+            drop.SetOwner(LevelObject);
+            SceneSingleton<PrefabsCache>.Instance.CheckPrefabForCache(drop.DropPrefab, PrefabsCachePriority.Slowly);
+        }
+    }
+
+    public override void OnEnable()
+    {
+        base.OnEnable();
+        List<DropToProduce> dropsToProduce = new List<DropToProduce>();
+        // Если необходимо сгенерировать все ресурсы по списку.
+        if (ProducingType == DropsType.All)
+        {
+            foreach (DropToProduce drop in DropsToProduce)
+            {
+                dropsToProduce.Add(drop);
+            }
+        }
+        // Если необходимо один из ресурсов из списка.
+        else if (ProducingType == DropsType.OneFromList)
+        {
+            float totalLength = 0;
+            for (int i = 0; i < DropsToProduce.Count; i++)
+            {
+                totalLength += 1;
+            }
+            float randomIndex = Random.Range(0, totalLength);
+            float cumaledValue = 0;
+            foreach (DropToProduce drop in DropsToProduce)
+            {
+                if (randomIndex < (cumaledValue + 1) && randomIndex >= cumaledValue)
+                {
+                    dropsToProduce.Add(drop);
+                    break;
+                }
+                else
+                {
+                    cumaledValue++;
+                }
+            }
+        }
+        else if (ProducingType == DropsType.Consistently)
+        {
+            if (DropsToProduce.Count > 0)
+            {
+                DropToProduce drop = DropsToProduce[0];
+                if (drop.CountType == DropCountType.FiniteAtAll)
+                {
+                    drop.TotalCount -= ProfileManager.GetCurrentProfile().GetDropGathered(DropsID, drop.Name);
+                    if (DropsToProduce[0].TotalCount <= 0)
+                    {
+                        DropsToProduce.RemoveAt(0);
+                    }
+                }
+                if (DropsToProduce.Count == 0)
+                {
+                    _LevelObject.RemoveState(this);
+                }
+                else
+                {
+                    drop.TotalCount -= drop.GetDropCount();
+                    dropsToProduce.Add(DropsToProduce[0]);
+                }
+
+
+            }            
+            else
+            {
+                _LevelObject.RemoveState(this);
+                return;
+            }
+        }
+
+        SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.BonusActivated, OnBonus);
+        SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.BonusDeactivated, OnBonus);
+
+        Drops.SetDrops(dropsToProduce);
+        _LevelObject.LevelObjectAnimator.SetFloat("AnimationTime", TimeToProduceDrops - AnimationLength);
+
+        RefreshTimer();
+    }
+
+    private void OnBonus(GameEvent gameEvent)
+    {
+        if (gameEvent.Target is DropsSpeedUpBonus && (gameEvent.Target as DropsSpeedUpBonus).IsLevelObjectAffected(LevelObject))
+        {
+            RefreshTimer();
+        }
+    }
+
+    private void RefreshTimer()
+    {
+        float countSpeedModifier = 1;
+        if (_activeBonuses2 == null)
+        {
+            _activeBonuses2 = new HashSet<DropsSpeedUpBonus>();
+        }
+        Level.Instance.GetActiveBonuses<DropsSpeedUpBonus>(LevelObject, ref _activeBonuses2);
+        foreach (DropsSpeedUpBonus bonus in _activeBonuses2)
+        {
+            countSpeedModifier *= bonus.SpeedModifier;
+        }
+
+        _LevelObject.LevelObjectAnimator.speed = countSpeedModifier;
+        Timer.StartTimer(TimeToProduceDrops / countSpeedModifier, Timer.PercentPassed, OnTimerComplete);
+    }
+
+    public override void OnDisable()
+    {
+        base.OnDisable();
+        if (SceneSingleton<GameEventDispatcher>.Instance != null)
+        {
+            SceneSingleton<GameEventDispatcher>.Instance.RemoveEventListener(GameEventType.BonusActivated, OnBonus);
+            SceneSingleton<GameEventDispatcher>.Instance.RemoveEventListener(GameEventType.BonusDeactivated, OnBonus);
+        }
+        Timer.StopTimer();
+        if (_generateCoroutine != null)
+        {
+            StopCoroutine(_generateCoroutine);
+            _generateCoroutine = null;
+        }
+    }
+
+    /// <summary>
+    /// Обработчик таймера. Сгенерировать предметы.
+    /// </summary>
+    public void OnTimerComplete()
+    {
+        _generateCoroutine = StartCoroutine(GenerateDrops());
+    }
+
+    private IEnumerator GenerateDrops()
+    {
+        var wait = new WaitForSeconds(0.1f);
+        yield return wait;
+        SceneSingleton<GameEventDispatcher>.Instance.DispatchEvent(new GameEvent(GameEventType.LevelObjectDropsProduced, this));
+        Drops.GenerateDrops();
+        if (ProducingType == DropsType.Consistently)
+        {
+            if (DropsToProduce.Count > 0 && DropsToProduce[0].TotalCount <= 0)
+            {
+                DropsToProduce.RemoveAt(0);
+            }
+
+            if (DropsToProduce.Count == 0)
+            {
+                _LevelObject.RemoveState(this);
+            }
+        }
+        GotoNextState();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ExitGameWindow : PopupWindow
+{
+    public void Exit()
+    {
+        Application.Quit();
+    }
+}

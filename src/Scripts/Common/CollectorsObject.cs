@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Common
+{
+    public class CollectorsObject : MonoBehaviour
+    {
+        void Awake()
+        {
+
+        }
+    }
+}
