@@ -3,5 +3,5 @@ public enum TooltipResourceTextColor
 {
 	NeutralColor,
 	EnoughColor,
-	NotEnoughColor
+	NotEnoughColor, Normal = EnoughColor, NotAvailable = NotEnoughColor
 }

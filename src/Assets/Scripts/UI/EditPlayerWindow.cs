@@ -44,6 +44,7 @@ public class EditPlayerWindow : PopupWindow
         }
         else
         {
+            originalName = null;
             PlayerName.text = string.Empty;
         }
     }

@@ -1,0 +1,7 @@
+public enum AnimationDirections
+{
+    Up,
+    Right,
+    Down,
+    Left
+}

@@ -1,0 +1,5 @@
+public enum BonusType
+{
+    ActiveBonus,
+    PassiveBonus
+}

@@ -1,0 +1,6 @@
+public enum DropCountType
+{
+    FiniteAtAll,
+    FiniteOnLevel,
+    PercentOfProduction
+}

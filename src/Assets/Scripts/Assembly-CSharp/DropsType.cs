@@ -1,0 +1,6 @@
+public enum DropsType
+{
+    All,
+    OneFromList,
+    Consistently
+}

@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BaseStateDescription
+{
+    [SerializeField] private string StateName;
+
+    public string GetStateName()
+    {
+        return StateName;
+    }
+}

@@ -1,0 +1,210 @@
+// Stand-in for Unity's Animator and legacy Animation: nothing is drawn; played states, clips and parameters are recorded.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        public int shortNameHash { get; internal set; }
+        public float normalizedTime { get; internal set; }
+        public float length { get; internal set; }
+        public float speedMultiplier { get; internal set; }
+    }
+
+    public class AnimatorControllerParameter
+    {
+        public string name;
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    public class Animator : Behaviour
+    {
+        public static float DefaultStateLength = 1f;
+        public static Dictionary<string, float> StateLengths = new Dictionary<string, float>();
+
+        public List<string> Parameters = new List<string>();
+        public List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
+
+        [NonSerialized] private Dictionary<int, float> floats;
+        [NonSerialized] private Dictionary<int, int> integers;
+        [NonSerialized] private Dictionary<int, bool> bools;
+        [NonSerialized] private HashSet<int> playedStates;
+        [NonSerialized] private int stateHash;
+        [NonSerialized] private float stateElapsed;
+        [NonSerialized] private float segmentStart;
+        [NonSerialized] private float? stateSpeed;
+        [NonSerialized] private List<string> namesSet;
+
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in Encoding.UTF8.GetBytes(name))
+            {
+                crc ^= b;
+                for (int i = 0; i < 8; i++)
+                {
+                    crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1));
+                }
+            }
+            return (int)~crc;
+        }
+
+        public int layerCount => 1;
+
+        public float speed
+        {
+            get => stateSpeed ?? 1f;
+            set
+            {
+                stateElapsed = Elapsed();
+                segmentStart = Time.time;
+                stateSpeed = value;
+            }
+        }
+
+        public AnimatorControllerParameter[] parameters =>
+            Parameters.Union(namesSet ?? new List<string>()).Select(n => new AnimatorControllerParameter { name = n }).ToArray();
+
+        public void Play(string stateName) => Play(StringToHash(stateName));
+
+        private void Awake()
+        {
+            segmentStart = Time.time;
+        }
+
+        public void Play(int stateNameHash, int layer)
+        {
+            if (layer <= 0)
+            {
+                Play(stateNameHash);
+            }
+        }
+
+        public void Play(int stateNameHash)
+        {
+            (playedStates ??= new HashSet<int>()).Add(stateNameHash);
+            if (stateNameHash == stateHash)
+            {
+                return;
+            }
+            stateHash = stateNameHash;
+            stateElapsed = 0f;
+            segmentStart = Time.time;
+        }
+
+        public bool HasState(int layerIndex, int stateID)
+        {
+            return layerIndex == 0 && ((playedStates != null && playedStates.Contains(stateID)) || StateLengths.Keys.Any(n => StringToHash(n) == stateID));
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            float length = StateLengths.FirstOrDefault(p => StringToHash(p.Key) == stateHash).Value;
+            if (length <= 0f)
+            {
+                length = DefaultStateLength;
+            }
+            return new AnimatorStateInfo { shortNameHash = stateHash, length = length, normalizedTime = Elapsed() / length, speedMultiplier = 1f };
+        }
+
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour => Behaviours.OfType<T>().ToArray();
+
+        public void SetBool(int id, bool value) => (bools ??= new Dictionary<int, bool>())[id] = value;
+        public void SetFloat(string name, float value) => SetFloat(Named(name), value);
+        public void SetFloat(int id, float value) => (floats ??= new Dictionary<int, float>())[id] = value;
+        public float GetFloat(int id) => floats != null && floats.TryGetValue(id, out var v) ? v : 0f;
+        public void SetInteger(string name, int value) => SetInteger(Named(name), value);
+        public void SetInteger(int id, int value) => (integers ??= new Dictionary<int, int>())[id] = value;
+        public int GetInteger(int id) => integers != null && integers.TryGetValue(id, out var v) ? v : 0;
+
+        private int Named(string name)
+        {
+            namesSet ??= new List<string>();
+            if (!namesSet.Contains(name))
+            {
+                namesSet.Add(name);
+            }
+            return StringToHash(name);
+        }
+
+        private float Elapsed() => stateElapsed + (Time.time - segmentStart) * speed;
+    }
+
+    public class Motion : Object { }
+
+    public class AnimationClip : Motion
+    {
+        public float frameRate = 60f;
+        public bool legacy;
+        private Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
+
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            curves[relativePath + "/" + type.Name + "." + propertyName] = curve;
+        }
+    }
+
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+        public float inTangent;
+        public float outTangent;
+
+        public Keyframe(float time, float value)
+        {
+            this.time = time;
+            this.value = value;
+            inTangent = 0f;
+            outTangent = 0f;
+        }
+    }
+
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys = keys;
+        }
+    }
+
+    public class Animation : Behaviour
+    {
+        public List<string> Clips = new List<string>();
+
+        [NonSerialized] private Dictionary<string, AnimationClip> added;
+
+        [field: NonSerialized]
+        public string LastPlayed { get; private set; }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            (added ??= new Dictionary<string, AnimationClip>())[newName] = clip;
+        }
+
+        public int GetClipCount() => ClipNames().Count();
+
+        public bool Play(string animation)
+        {
+            if (!ClipNames().Contains(animation))
+            {
+                return false;
+            }
+            LastPlayed = animation;
+            return true;
+        }
+
+        private IEnumerable<string> ClipNames() => added == null ? Clips : Clips.Union(added.Keys);
+    }
+}
