@@ -71,11 +71,8 @@ namespace UnityEngine
             }
             foreach (RequireComponent r in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                {
-                    if (t != null && GetComponent(t) == null)
-                        AddComponent(t);
-                }
+                if (GetComponent(r.m_Type0) == null)
+                    AddComponent(r.m_Type0);
             }
             Component c = Engine.CreateComponent(componentType, this);
             if (!Engine.Suspended && activeInHierarchy)
