@@ -56,6 +56,17 @@ public class MenuTests
     }
 
     [Fact]
+    public void ASliderClickPlaysTheClickSoundOnce()
+    {
+        using var game = NamedGame();
+        game.Do("click MainMenu/OptionsButton", "click MainMenu/PlayersWindow/Options/SoundSlider");
+        var sound = System.Array.Find(AudioManager.Instance.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "SliderClick");
+        Assert.True(sound.isPlaying);
+        game.Do("wait 1.2");
+        Assert.Null(sound.clip);
+    }
+
+    [Fact]
     public void MoreGamesOpensTheAddressOfTheChosenLine()
     {
         using var game = NamedGame();

@@ -77,7 +77,7 @@ public class ProfileTests
     }
 
     [Fact]
-    public void AfterARenameTheOldNameIsTakenNoMore()
+    public void RenameKeepsItsOwnNameButNeverTakesAnother()
     {
         using var game = NamedGame();
         game.Do("click MainMenu/PlayersButton");
@@ -91,7 +91,8 @@ public class ProfileTests
         game.Do("type " + Edit + "/PlayerName Bill", "click " + Edit + "/OkButton");
         Assert.Equal(new[] { "Ann", "Bill" }, ProfileManager.GetProfilesNames());
 
-        game.Do("click " + Players + "/NewPlayerButton", "type " + Edit + "/PlayerName Bill");
+        game.Do("click " + Players + "/EditPlayerButton", "click " + Edit + "/CancelButton", "click " + Players + "/NewPlayerButton",
+            "type " + Edit + "/PlayerName Bill");
 
         Assert.False(ok.interactable);
     }

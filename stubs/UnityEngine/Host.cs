@@ -253,7 +253,7 @@ namespace UnityEngine
                 case Button _:
                     return interactable.Length > 0 ? " Button(not interactable)" : " Button";
                 case Toggle toggle:
-                    return " Toggle(" + (toggle.isOn ? "on" : "off") + interactable + ")";
+                    return " Toggle(" + (toggle.isOn ? "on" : "off") + interactable + (Selectable.selected == toggle ? ", selected" : "") + ")";
                 case Slider slider:
                     return " Slider(" + slider.value.ToString(CultureInfo.InvariantCulture) + interactable + ")";
                 case Image image when image.sprite != null:
