@@ -100,12 +100,7 @@ public class PlayerProfile
 
     public void ConsumeInventoryItem(string itemType, int count)
     {
-        InventoryCounts[itemType] = Math.Max(0, GetInventoryItemCount(itemType) - count);
-        // A used-up item no longer gives its bonus (Level activates the equipped ones).
-        if (InventoryCounts[itemType] == 0)
-        {
-            EquippedItems.Remove(itemType);
-        }
+        InventoryCounts[itemType] = GetInventoryItemCount(itemType) - count;
     }
 
     public void UpgradeInventoryItem(string itemType)
