@@ -55,15 +55,9 @@ namespace UnityEngine
 
         public static void Click(string path)
         {
-            GameObject go = Target("click", path);
+            GameObject go = Target("click", path, true);
             if (go == null)
                 return;
-            Selectable selectable = go.GetComponent<Selectable>();
-            if (selectable != null && !selectable.interactable)
-            {
-                Out.WriteLine("click " + path + ": not interactable");
-                return;
-            }
             PointerEventData data = Pointer();
             Bubble<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             Bubble<IPointerUpHandler>(go, h => h.OnPointerUp(data));
@@ -76,13 +70,10 @@ namespace UnityEngine
 
         public static void Type(string path, string text)
         {
-            GameObject go = Target("type", path);
+            GameObject go = Target("type", path, true);
             if (go == null)
                 return;
-            Selectable selectable = go.GetComponent<Selectable>();
-            if (selectable != null && !selectable.interactable)
-                Out.WriteLine("type " + path + ": not interactable");
-            else if (go.GetComponent<InputField>() is InputField field)
+            if (go.GetComponent<InputField>() is InputField field)
                 Engine.Call(() => field.text = text);
             else if (go.GetComponent<Slider>() is Slider slider && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
                 Engine.Call(() => slider.value = value);
@@ -188,15 +179,14 @@ namespace UnityEngine
             Type(string.Join(" ", words, 0, split), string.Join(" ", words, split, words.Length - split));
         }
 
-        private static GameObject Target(string command, string path)
+        private static GameObject Target(string command, string path, bool interactable = false)
         {
             GameObject go = Find(path);
-            if (go == null || !go.activeInHierarchy)
-            {
-                Out.WriteLine(command + " " + path + (go == null ? ": not found" : ": not active"));
-                return null;
-            }
-            return go;
+            string refusal = go == null ? "not found" : !go.activeInHierarchy ? "not active"
+                : interactable && go.GetComponent<Selectable>() is Selectable s && !s.interactable ? "not interactable" : null;
+            if (refusal != null)
+                Out.WriteLine(command + " " + path + ": " + refusal);
+            return refusal == null ? go : null;
         }
 
         private static PointerEventData Pointer() => new PointerEventData { position = new Vector2(Input.mousePosition.x, Input.mousePosition.y) };
