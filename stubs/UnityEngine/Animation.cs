@@ -33,6 +33,8 @@ namespace UnityEngine
 
         public List<string> Parameters = new List<string>();
         public List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
+        // Animation events, "State:Method": the method is called on the GameObject's scripts when the state ends.
+        public List<string> Events = new List<string>();
 
         [NonSerialized] private Dictionary<int, float> floats;
         [NonSerialized] private Dictionary<int, int> integers;
@@ -43,6 +45,7 @@ namespace UnityEngine
         [NonSerialized] private float segmentStart;
         [NonSerialized] private float? stateSpeed;
         [NonSerialized] private List<string> namesSet;
+        [NonSerialized] private bool eventsDue;
 
         public static int StringToHash(string name)
         {
@@ -97,6 +100,7 @@ namespace UnityEngine
                 return;
             }
             stateHash = stateNameHash;
+            eventsDue = true;
             stateElapsed = 0f;
             segmentStart = Time.time;
         }
@@ -114,6 +118,18 @@ namespace UnityEngine
                 length = DefaultStateLength;
             }
             return new AnimatorStateInfo { shortNameHash = stateHash, length = length, normalizedTime = Elapsed() / length, speedMultiplier = 1f };
+        }
+
+        private void Update()
+        {
+            if (!eventsDue || GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
+                return;
+            eventsDue = false;
+            foreach (string e in Events.Where(e => StringToHash(e.Split(':')[0]) == stateHash))
+            {
+                foreach (Component c in GetComponents<MonoBehaviour>())
+                    Engine.Send(c, e.Split(':')[1]);
+            }
         }
 
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => Behaviours.OfType<T>().ToArray();
@@ -145,7 +161,7 @@ namespace UnityEngine
     {
         public float frameRate = 60f;
         public bool legacy;
-        private Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
+        internal Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
 
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
         {
@@ -177,6 +193,16 @@ namespace UnityEngine
         {
             this.keys = keys;
         }
+
+        // Linear between keys (tangents are not drawn), held before the first key and after the last.
+        public float Evaluate(float time)
+        {
+            int i = Array.FindIndex(keys, k => k.time > time);
+            if (i <= 0)
+                return i == 0 ? keys[0].value : keys[keys.Length - 1].value;
+            Keyframe a = keys[i - 1], b = keys[i];
+            return a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
+        }
     }
 
     public class Animation : Behaviour
@@ -187,6 +213,8 @@ namespace UnityEngine
 
         [field: NonSerialized]
         public string LastPlayed { get; private set; }
+        [NonSerialized] private AnimationClip playing;
+        [NonSerialized] private float playStart;
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -202,7 +230,26 @@ namespace UnityEngine
                 return false;
             }
             LastPlayed = animation;
+            playing = added != null && added.TryGetValue(animation, out AnimationClip clip) ? clip : null;
+            playStart = Time.time;
             return true;
+        }
+
+        // An added clip's position curves ("localPosition.x", "m_AnchoredPosition.y", the same here) move the Transform.
+        private void Update()
+        {
+            if (playing == null)
+                return;
+            float t = Time.time - playStart;
+            foreach (KeyValuePair<string, AnimationCurve> curve in playing.curves)
+            {
+                Vector3 p = transform.localPosition;
+                float v = curve.Value.Evaluate(t);
+                char axis = curve.Key[curve.Key.Length - 1];
+                transform.localPosition = new Vector3(axis == 'x' ? v : p.x, axis == 'y' ? v : p.y, axis == 'z' ? v : p.z);
+            }
+            if (playing.curves.Values.All(c => t >= c.keys[c.keys.Length - 1].time))
+                playing = null;
         }
 
         private IEnumerable<string> ClipNames() => added == null ? Clips : Clips.Union(added.Keys);

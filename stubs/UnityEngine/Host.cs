@@ -248,6 +248,10 @@ namespace UnityEngine
                     return " Slider(" + slider.value.ToString(CultureInfo.InvariantCulture) + interactable + ")";
                 case Image image when image.sprite != null:
                     return " Image(" + image.sprite.name + ")";
+                case Animation animation:
+                    return FormattableString.Invariant($" at ({animation.transform.localPosition.x:0.#}, {animation.transform.localPosition.y:0.#})");
+                case SpriteRenderer renderer when renderer.sprite != null:
+                    return " Sprite(" + renderer.sprite.name + ")";
             }
             for (System.Type t = c.GetType(); t != null; t = t.BaseType)
             {

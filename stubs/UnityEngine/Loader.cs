@@ -244,6 +244,10 @@ namespace UnityEngine
             if (s.StartsWith("@"))
             {
                 Object asset = Resources.Load(s.Substring(1), t);
+                int slash = s.LastIndexOf('/');
+                // "@Asset/Sub": an asset held inside another asset's file (a sub-asset), found by its name.
+                if (asset == null && slash > 1 && Resources.Load(s.Substring(1, slash - 1), typeof(Object)) is Object holder)
+                    asset = SubAssets(holder).FirstOrDefault(x => x.name == s.Substring(slash + 1) && t.IsInstanceOfType(x));
                 if (asset == null)
                     Error(ctx, where + ": no resource '" + s.Substring(1) + "' of type " + t.Name);
                 return asset;
@@ -279,6 +283,19 @@ namespace UnityEngine
                 Placeholders[(make, s)] = art;
             }
             return art;
+        }
+
+        private static IEnumerable<Object> SubAssets(object holder)
+        {
+            foreach (FieldInfo f in holder.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                object value = f.GetValue(holder);
+                foreach (object item in value is IList list ? list : new[] { value })
+                {
+                    if (item is ScriptableObject sub)
+                        yield return sub;
+                }
+            }
         }
 
         private static void AddCall(UnityEventBase ev, string spec, Context ctx, string where)

@@ -94,13 +94,13 @@ namespace UnityEngine
     {
         public enum Axis { Horizontal, Vertical }
 
-        private Vector2 m_AnchoredPosition;
         private Vector2 m_SizeDelta = new Vector2(100, 100);
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; hasChanged = true; } }
+        // The anchors are taken to sit at the parent's pivot, so the anchored position is the local one.
+        public Vector2 anchoredPosition { get { return new Vector2(localPosition.x, localPosition.y); } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
         public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
         public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
@@ -132,7 +132,6 @@ namespace UnityEngine
             base.CopyFrom(other);
             if (other is RectTransform r)
             {
-                m_AnchoredPosition = r.m_AnchoredPosition;
                 m_SizeDelta = r.m_SizeDelta;
                 m_AnchorMin = r.m_AnchorMin;
                 m_AnchorMax = r.m_AnchorMax;
