@@ -135,6 +135,7 @@ namespace UnityEngine
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => Behaviours.OfType<T>().ToArray();
 
         public void SetBool(int id, bool value) => (bools ??= new Dictionary<int, bool>())[id] = value;
+        public bool GetBool(int id) => bools != null && bools.TryGetValue(id, out var v) && v;
         public void SetFloat(string name, float value) => SetFloat(Named(name), value);
         public void SetFloat(int id, float value) => (floats ??= new Dictionary<int, float>())[id] = value;
         public float GetFloat(int id) => floats != null && floats.TryGetValue(id, out var v) ? v : 0f;
