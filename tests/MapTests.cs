@@ -99,6 +99,25 @@ public class MapTests
         Assert.True(Profile.GetLevelResults()[59].Unlocked);
     }
 
+    [Fact]
+    public void TheBonusBallShowsOncePassedAndTellsItsStoryOnAClick()
+    {
+        using var game = new Game("Map");
+        for (int i = 0; i < 44; i++)
+        {
+            Complete(i, i > 40);
+        }
+        Reopen(game);
+        Assert.False(game.Active("Map/Levels/Bonus01"));
+
+        Complete(44, true);
+        Reopen(game);
+        game.Do("click Map/Levels/Bonus01/Ball");
+
+        Assert.Equal(45, Profile.GetCurrentLevel());
+        Assert.True(game.Active("MapDialogs/Dialog46/Container"));
+    }
+
     [Theory]
     [InlineData(11, "Achievement1")]
     [InlineData(26, "Achievement2")]
