@@ -428,6 +428,7 @@ namespace UnityEngine
         {
             Frame++;
             Time.Advance(Host.Step);
+            Input.SendMouseEvents();
             foreach (Component c in Components.ToArray())
             {
                 if (!c.started && c.enabledState && !c.destroyed)

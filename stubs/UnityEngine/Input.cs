@@ -1,5 +1,6 @@
 // Stand-in for Unity's Input and KeyCode: the mouse and keys that the host sets for one frame.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -17,12 +18,33 @@ namespace UnityEngine
         internal static bool mouseDown;
         internal static bool mouseUp;
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        private static readonly List<GameObject> pressed = new List<GameObject>();
 
         public static Vector3 mousePosition { get; internal set; }
 
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
         public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+
+        // OnMouseUp goes to the behaviours on the colliders that the button went down on.
+        internal static void SendMouseEvents()
+        {
+            if (mouseDown)
+            {
+                pressed.Clear();
+                foreach (RaycastHit2D hit in Physics2D.RaycastAll(new Vector2(mousePosition.x, mousePosition.y), Vector2.zero, 0f))
+                    pressed.Add(hit.collider.gameObject);
+            }
+            if (mouseUp)
+            {
+                foreach (Component c in pressed.SelectMany(go => go.components).ToArray())
+                {
+                    if (c is MonoBehaviour b && !c.destroyed && b.isActiveAndEnabled)
+                        Engine.Send(c, "OnMouseUp");
+                }
+                pressed.Clear();
+            }
+        }
 
         internal static void EndFrame()
         {

@@ -22,6 +22,7 @@ public class GalleryWindow : MonoBehaviour
     {
         _currSpriteIndex = index;
         gameObject.SetActive(true);
+        UpdateInfo(_currSpriteIndex);
     }
 
     public void GoToNextImage()

@@ -46,6 +46,13 @@ public class BackpackAchievements : MonoBehaviour {
         }
     }
 
+    public void OnDisable() {
+        if (GameEventDispatcher.Instance != null) {
+            GameEventDispatcher.Instance.RemoveEventListener(GameEventType.InventoryItemCraft, OnItemCraft);
+            GameEventDispatcher.Instance.RemoveEventListener(GameEventType.InventoryItemUpgrade, OnItemUpgrade);
+        }
+    }
+
     IEnumerator DelayRune() {
         yield return new WaitForSeconds(1f);
         foreach (EquipableItemSlot eis in girlSlots) {
