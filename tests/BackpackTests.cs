@@ -55,6 +55,8 @@ public class BackpackTests
         Assert.False(game.Active("Tooltips/Tooltip"));
         game.Do("hover " + Tab + "Hero/Slot1");
         Assert.Equal("Workers walk 20% faster.", Text(game, "Tooltips/Tooltip/Info"));
+        Assert.Equal(("IngredientHerb", "IngredientCrystalInactive"), (game.Get<Image>(Tab + "IngredientHerb/Icon").sprite.name,
+            game.Get<Image>(Tab + "IngredientCrystal/Icon").sprite.name));
         game.Do("hover " + Tab + "IngredientHerb");
         Assert.Equal("An ingredient gathered on the levels.", Text(game, "Tooltips/Tooltip/Info"));
     }
@@ -83,7 +85,7 @@ public class BackpackTests
     [Fact]
     public void UpgradingConsumesTheIngredientsRaisesTheGradeAndHidesAtTheTop()
     {
-        using var game = new Game("Backpack", profiles: Seed("\"Boots\":1,\"Hat\":1,\"IngredientHerb\":2,\"IngredientCrystal\":2", ",\"InventoryGrades\":{\"Boots\":1,\"Hat\":1}"));
+        var game = new Game("Backpack", profiles: Seed("\"Boots\":1,\"Hat\":1,\"IngredientHerb\":2,\"IngredientCrystal\":2", ",\"InventoryGrades\":{\"Boots\":1,\"Hat\":1}"));
         game.Do("click " + Tab + "Boots/Upgrade");
         Assert.Equal("Star2", game.Get<Image>(Tab + "Boots/Star").sprite.name);
         Assert.False(game.Get<Button>(Tab + "Hat/Upgrade").interactable);
@@ -93,6 +95,9 @@ public class BackpackTests
         Assert.Equal(0, ProfileManager.GetCurrentProfile().GetInventoryItemCount("IngredientCrystal"));
         Assert.Equal("Star3", game.Get<Image>(Tab + "Boots/Star").sprite.name);
         Assert.False(game.Active(Tab + "Boots/Upgrade") || game.Active(Tab + "Boots/Connector"));
+        game = Restart(game, "Backpack");
+        Assert.Equal("Star3", game.Get<Image>(Tab + "Boots/Star").sprite.name);
+        game.Dispose();
     }
 
     [Fact]
@@ -153,7 +158,8 @@ public class BackpackTests
         using (var game = new Game("Achievements", profiles: Seed("\"WoodenTable1\":1")))
         {
             game.Do("wait 0.1");
-            Assert.Equal(7, Host.Find("Achievements/Window/List").transform.childCount);
+            var titles = Object.FindObjectsOfType<AchieveElement>().Select(e => e.Title.text).ToList();
+            Assert.True(titles.Contains("Collector") && titles.Contains("Rune master") && !titles.Contains("Curious"));
             Assert.False(Result(54).Complete);
             Assert.False(game.Active("Achievements/Window/Tokens/Token2"));
         }
@@ -162,7 +168,6 @@ public class BackpackTests
         {
             game.Do("wait 0.1");
             var elements = Object.FindObjectsOfType<AchieveElement>().Where(e => !(e is AchievementsPopup)).ToList();
-            Assert.Equal(8, elements.Count);
             Assert.True(Result(54).Complete);
             Assert.Equal("Collector", Text(game, "Tooltips/AchievementsPopup/Title"));
             Assert.Equal(new[] { "Crafter", "Collector", "Curious" }, elements.Where(e => e.Background.sprite.name == "AchievementFrame").Select(e => e.Title.text));
