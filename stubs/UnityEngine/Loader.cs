@@ -234,7 +234,9 @@ namespace UnityEngine
                 }
                 return list;
             }
-            object obj = current ?? Activator.CreateInstance(t, true);
+            // Like Unity's serializer, a class without a parameterless constructor is made without calling one.
+            object obj = current ?? (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t));
             SetFields(obj, v, where, ctx);
             return obj;
         }

@@ -36,6 +36,7 @@ namespace UnityEngine
         public Material sharedMaterial;
         public string sortingLayerName = "Default";
         public int sortingOrder;
+        public bool enabled = true;
     }
 
     public class SpriteRenderer : Renderer

@@ -10,6 +10,7 @@ public class LevelUI : MonoBehaviour
     [SerializeField] private ResourcePanel _BonusPanel;
     [SerializeField] private Statistics _StatisticsWindow;
     [SerializeField] private Text _StartText;
+    [SerializeField] private PopupWindow _PauseWindow;
 
     public ContextMenu ContextMenu => _ContextMenu;
     public GoalPanel GoalPanel => _GoalPanel;
@@ -19,7 +20,24 @@ public class LevelUI : MonoBehaviour
     public Statistics StatisticsWindow => _StatisticsWindow;
     public Text StartText => _StartText;
 
+    // Losing the focus pauses the level until the player resumes it.
     public void OnApplicationFocus(bool focus)
     {
+        if (!focus && Level.Instance != null && !Level.Instance.IsComplete())
+        {
+            Pause();
+        }
+    }
+
+    public void Pause()
+    {
+        Level.Instance.Paused = true;
+        _PauseWindow.Show();
+    }
+
+    public void Resume()
+    {
+        _PauseWindow.Close();
+        Level.Instance.Paused = false;
     }
 }
