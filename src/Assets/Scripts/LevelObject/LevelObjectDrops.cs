@@ -24,7 +24,9 @@ public class LevelObjectDrops : MonoBehaviour
             DropToProduce dropToProduce = _Drops[i];
             GameObject instance = SceneSingleton<PrefabsCache>.Instance.GetCachedInstanceForPrefab(dropToProduce.DropPrefab, null);
             instance.transform.position = transform.position + new Vector3(i - (_Drops.Count - 1) * 0.5f, -1f, 0);
+            // A pooled drop was disabled when it was gathered.
             Drop drop = instance.GetComponent<Drop>();
+            drop.enabled = true;
             drop.DropCount = dropToProduce.GetDropCount();
             drop.OnDropGathered += DropGathered;
             _DropsOut[instance] = dropToProduce;

@@ -125,7 +125,7 @@ public class StateProducingDrops : StateWithDrops
                 }
                 else
                 {
-                    drop.TotalCount -= drop.GetDropCount();
+                    DropsToProduce[0].TotalCount -= DropsToProduce[0].GetDropCount();
                     dropsToProduce.Add(DropsToProduce[0]);
                 }
 

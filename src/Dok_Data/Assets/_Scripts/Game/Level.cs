@@ -676,7 +676,6 @@ public class Level : MonoBehaviour {
 	        SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.LevelTaskStarted, LevelTaskStarted);
 	        SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.LevelObjectEnable, LevelObjectAwake);
 	        SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.LevelObjectDisable, LevelObjectDestroy);
-	        SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.LevelTaskStarted, LevelTaskStarted);
 	    }
 
 		if(SceneSingleton<AudioManager>.Instance != null)

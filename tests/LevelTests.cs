@@ -1,0 +1,236 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Level01: a worker at the road's start (0,0), a tree at (6,1) whose task "Chop" costs the worker and 2 Food
+// (of 2) and gives 3 + 2 Wood; the goal is 5 Wood. Its drops fall at (5.5,0) and (6.5,0).
+public class LevelTests
+{
+    private const string Menu = "LevelUI(Clone)/ContextMenu/ContextMenuItem(Clone)";
+
+    private static Game Chop(float wait)
+    {
+        var game = new Game("Level01");
+        game.Do("wait 1", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait " + wait);
+        return game;
+    }
+
+    private static string State(string path) => Host.Find(path).GetComponent<LevelObject>().CurrentStateName;
+
+    private static Dictionary<string, string> Hud(string panel = "MainResourcePanel")
+    {
+        return Host.Find("LevelUI(Clone)/" + panel).GetComponentsInChildren<ResourceIndicator>()
+            .ToDictionary(i => i.GetComponentInChildren<Image>().sprite.name, i => i.GetComponentInChildren<Text>().text);
+    }
+
+    private static List<Drop> Drops() => Object.FindObjectsOfType<Drop>().Where(d => d.enabled).ToList();
+
+    private static List<ContextMenuItem> MenuItems() => Host.Find("LevelUI(Clone)/ContextMenu").GetComponentsInChildren<ContextMenuItem>().ToList();
+
+    [Fact]
+    public void TheLevelOpensWithItsGoalResourcesAndWorker()
+    {
+        using var game = new Game("Level01");
+        game.Do("wait 0.5");
+        Assert.Equal("Gather wood: 0 of 5", game.Get<Text>("LevelUI(Clone)/GoalPanel/Goal1").text);
+        Assert.False(game.Active("LevelUI(Clone)/GoalPanel/Goal2"));
+        Assert.Equal(new Dictionary<string, string> { ["FoodIcon"] = "2", ["WorkerIcon"] = "1" }, Hud());
+        Assert.True(game.Active("LevelUI(Clone)/StartText"));
+    }
+
+    [Fact]
+    public void TheMenuOffersTheTasksAndTheWorkerCarriesOutTheChosenOne()
+    {
+        using var game = new Game("Level01");
+        game.Do("wait 1", "mouse 6 1 click", "wait 0.1");
+        Assert.Equal(new[] { true, false }, MenuItems().Select(i => i.GetComponent<Button>().interactable));
+        game.Do("hover " + Menu);
+        Assert.Equal(new[] { "1", "2", "+3", "+2" }, Host.Find("LevelUI(Clone)/LevelObjectTooltip/Costs").GetComponentsInChildren<Text>().Select(t => t.text));
+
+        game.Do("click " + Menu, "wait 0.1");
+        Assert.Equal(("Waiting", "Running"), (State("Tree"), State("Worker")));
+        Assert.True(game.Active("Tree/TaskMark"));
+        Assert.Equal(new Dictionary<string, string> { ["WorkerIcon"] = "1" }, Hud());
+        game.Do("wait 2.1");
+        Assert.Equal(("Working", "Working"), (State("Tree"), State("Worker")));
+        Assert.Equal(new Vector3(6, 0, 0), Host.Find("Worker").transform.position);
+        game.Do("wait 3");
+        Assert.Equal(("Producing", "Idle"), (State("Tree"), State("Worker")));
+        game.Do("wait 2.2");
+        Assert.Equal("Gathering", State("Tree"));
+        Assert.Equal(new[] { 3, 2 }, Drops().Select(d => d.DropCount).OrderByDescending(c => c));
+    }
+
+    [Fact]
+    public void ClickingAnObjectWaitingForItsWorkerCancelsTheTaskAndRefundsIt()
+    {
+        using var game = Chop(0.3f);
+        game.Do("mouse 6 1 click", "wait 0.1");
+        Assert.Equal(("Idle", "Idle"), (State("Tree"), State("Worker")));
+        Assert.Equal(new Dictionary<string, string> { ["FoodIcon"] = "2", ["WorkerIcon"] = "1" }, Hud());
+        Assert.False(game.Active("LevelUI(Clone)/ContextMenu"));
+        game.Do("wait 3");
+        Assert.Equal("Idle", State("Tree"));
+    }
+
+    [Fact]
+    public void TheNearestFreeWorkerTakesTheTask()
+    {
+        using var game = new Game("Level01");
+        GameObject far = Object.Instantiate(Host.Find("Worker"));
+        far.transform.position = new Vector3(3, 0, 0);
+        Host.Find("Worker").transform.position = new Vector3(0, 0, 0);
+        game.Do("wait 1");
+        Assert.Equal("2", Hud()["WorkerIcon"]);
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 0.1");
+        Assert.Equal(("Running", "Idle"), (far.GetComponent<LevelObject>().CurrentStateName, State("Worker")));
+    }
+
+    [Fact]
+    public void RoadDistancesFollowTheWaypointsAndABlockerCutsThePath()
+    {
+        using var game = new Game("Level01");
+        game.Do("wait 0.5");
+        Road road = Level.Instance.Road;
+        var tree = new WaypointParameters(new Vector3(6, 0, 0), 1);
+        Assert.Equal(6f, road.GetDistance(new Vector3(0, 0, 0), tree));
+        Assert.True(road.HasPathFromStart(tree, false));
+
+        var blocker = new GameObject("Rock");
+        blocker.transform.position = new Vector3(3, 0, 0);
+        blocker.AddComponent<LevelObjectPathBlocker>();
+        Assert.Equal(float.MaxValue, road.GetDistance(new Vector3(0, 0, 0), tree));
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 3");
+        Assert.Equal(("Waiting", "Idle"), (State("Tree"), State("Worker")));
+
+        Object.Destroy(blocker);
+        game.Do("wait 0.1");
+        Assert.Equal(6f, road.GetDistance(new Vector3(0, 0, 0), tree));
+    }
+
+    [Fact]
+    public void HoveringADropCreditsItAndTheGoalCompletesTheLevel()
+    {
+        using var game = Chop(8f);
+        game.Do("mouse 5.5 0", "wait 0.5");
+        Assert.Equal("3", Hud()["WoodIcon"]);
+        Assert.Equal("Gather wood: 3 of 5", game.Get<Text>("LevelUI(Clone)/GoalPanel/Goal1").text);
+        Assert.False(game.Active("LevelUI(Clone)/StatisticsWindow"));
+
+        game.Do("mouse 6.5 0", "wait 0.5");
+        Assert.Equal("Idle", State("Tree"));
+        Assert.True(game.Active("LevelUI(Clone)/GoalPanel/Goal1/Done"));
+        Assert.True(game.Active("LevelUI(Clone)/StatisticsWindow"));
+        var results = ProfileManager.GetCurrentProfile().GetLevelResults();
+        Assert.Equal((true, true), (results[0].GoldTime, results[1].Unlocked));
+        Assert.Equal(game.Get<Text>("LevelUI(Clone)/StatisticsWindow/Total").text, results[0].Scores.ToString());
+        Assert.True(Level.Instance.IsComplete());
+    }
+
+    [Fact]
+    public void UndrawnDropsAreGatheredAfterThirtySeconds()
+    {
+        using var game = Chop(7.5f);
+        Assert.Equal(2, Drops().Count);
+        game.Do("mouse 0 5", "wait 29");
+        Assert.Equal(2, Drops().Count);
+        game.Do("wait 1.5");
+        Assert.Empty(Drops());
+        Assert.Equal("5", Hud()["WoodIcon"]);
+    }
+
+    [Fact]
+    public void TheClockStartsWithTheFirstTaskAndStopsWhilePaused()
+    {
+        using var game = new Game("Level01");
+        int started = 0;
+        SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.LevelStarted, e => started++);
+        game.Do("wait 1");
+        Assert.Equal(0f, Level.Instance.CurrentLevelTime);
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 1");
+        Assert.Equal(1, started);
+        Assert.False(game.Active("LevelUI(Clone)/StartText"));
+        Assert.InRange(Level.Instance.CurrentLevelTime, 0.9f, 1.1f);
+        float bar = game.Get<RectTransform>("LevelUI(Clone)/TimePanel/Progress").rect.height;
+        Assert.InRange(bar, 97f, 99f);
+
+        game.Do("click LevelUI(Clone)/PauseButton", "wait 2");
+        Assert.True(game.Active("LevelUI(Clone)/PauseWindow"));
+        Assert.Equal(("Running", 0f), (State("Worker"), Time.timeScale));
+        Assert.InRange(Level.Instance.CurrentLevelTime, 0.9f, 1.2f);
+        game.Do("click LevelUI(Clone)/PauseWindow/ResumeButton", "wait 1.5");
+        Assert.Equal("Working", State("Worker"));
+    }
+
+    // Campaign: 10000 + (gold - t) x 100 under the gold time, else 2000; the other mode: 10000 + gold x 100.
+    // Either way plus each resource x its ScoresModifier (Wood 5 x 10, Worker 1 x 100).
+    [Theory]
+    [InlineData(GameMode.Campaign, 0f, true)]
+    [InlineData(GameMode.Campaign, 60f, false)]
+    [InlineData(1, 60f, true)]
+    public void TheScoreFollowsTheGameMode(int mode, float idle, bool gold)
+    {
+        using var game = new Game("Level01");
+        ProfileManager.GetCurrentProfile().GameMode = mode;
+        // The clock runs from the first task on, also when it is cancelled.
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 0.1", "mouse 6 1 click", "wait " + idle);
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 8", "mouse 5.5 0", "wait 0.5", "mouse 6.5 0", "wait 0.5");
+        float t = Level.Instance.CurrentLevelTime;
+        int forTime = mode == GameMode.Campaign ? (gold ? Mathf.RoundToInt((60 - t) * 100) : 0) : 6000;
+        Assert.Equal((gold ? 10000 : 2000) + forTime + 150, ProfileManager.GetCurrentProfile().GetLevelResults()[0].Scores);
+        Assert.Equal(gold, game.Active("LevelUI(Clone)/StatisticsWindow/Perfect"));
+    }
+
+    [Fact]
+    public void DropCountsFollowTheProducingTypeAndCountType()
+    {
+        using var game = new Game("Level01");
+        var producing = Host.Find("Tree").GetComponent<StateProducingDrops>();
+        FieldInfo count = typeof(DropToProduce).GetField("DropCount", BindingFlags.Instance | BindingFlags.NonPublic);
+        DropToProduce Make(DropCountType type, int dropCount, int total)
+        {
+            var drop = new DropToProduce { DropPrefab = Resources.Load<GameObject>("Wood"), CountType = type, TotalCount = total };
+            count.SetValue(drop, dropCount);
+            return drop;
+        }
+        // 40 percent of what the level's objects produce (3 + 2).
+        Assert.Equal(2, Make(DropCountType.PercentOfProduction, 40, 0).GetDropCount());
+
+        ProfileManager.GetCurrentProfile().AddDropGathered(1, "Wood", 3);
+        var finite = Make(DropCountType.FiniteAtAll, 3, 3);
+        var onLevel = Make(DropCountType.FiniteOnLevel, 2, 4);
+        producing.SetDropsToProduce(new List<DropToProduce> { finite, onLevel });
+        producing.SetProducingType(DropsType.Consistently);
+        game.Do("wait 0.5", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 7.5");
+        // The first drop was gathered up in an earlier play, so the second is produced and counted down.
+        Assert.Equal(new[] { 2 }, Drops().Select(d => d.DropCount));
+        Assert.Equal((0, 2), (finite.TotalCount, onLevel.TotalCount));
+
+        producing.SetDropsToProduce(new List<DropToProduce> { Make(DropCountType.FiniteOnLevel, 1, 9), Make(DropCountType.FiniteOnLevel, 4, 9) });
+        producing.SetProducingType(DropsType.OneFromList);
+        Level.Instance.ModifyResourceCount("Food", 2);
+        game.Do("mouse 6 0", "wait 0.5", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 7.5");
+        Assert.Single(Drops());
+    }
+
+    [Fact]
+    public void InLevelAchievementsCountIdlingAndClicks()
+    {
+        using var game = new Game("Level01");
+        game.Do("wait 29");
+        Assert.False(ProfileManager.GetCurrentProfile().GetAchievementResult("Achievement64").Complete);
+        game.Do("wait 1.1");
+        Assert.True(ProfileManager.GetCurrentProfile().GetAchievementResult("Achievement64").Complete);
+        game.Do("mouse 6 1");
+        for (int i = 0; i < 9; i++)
+        {
+            game.Do("mouse 6 1 click");
+        }
+        Assert.False(ProfileManager.GetCurrentProfile().GetAchievementResult("Achievement66").Complete);
+        game.Do("mouse 6 1 click");
+        Assert.True(ProfileManager.GetCurrentProfile().GetAchievementResult("Achievement66").Complete);
+    }
+}
