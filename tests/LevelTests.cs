@@ -18,6 +18,9 @@ public class LevelTests
         return game;
     }
 
+    // A goal of 10 Wood, so that the tree can be chopped twice before the level ends.
+    private static void RaiseGoal() => ((ResourceCountTrigger)Host.Find("Level").GetComponent<LevelGoal>().Triggers[0]).NeededTotalCount = 10;
+
     private static string State(string path) => Host.Find(path).GetComponent<LevelObject>().CurrentStateName;
 
     private static Dictionary<string, string> Hud(string panel = "MainResourcePanel")
@@ -232,5 +235,72 @@ public class LevelTests
         Assert.False(ProfileManager.GetCurrentProfile().GetAchievementResult("Achievement66").Complete);
         game.Do("mouse 6 1 click");
         Assert.True(ProfileManager.GetCurrentProfile().GetAchievementResult("Achievement66").Complete);
+    }
+    [Fact]
+    public void TriggersChangeStatesAndPlayAnimationsAndTheCounterStateRoutesByVisits()
+    {
+        using var game = Chop(8f);
+        RaiseGoal();
+        game.Do("mouse 5.5 0", "wait 0.5");
+        Assert.Equal(("Open", "Raise"), (State("Gate"), game.Get<Animator>("Flag").CurrentStateName));
+        game.Do("mouse 6.5 0", "wait 0.5");
+        Assert.Equal("Idle", State("Tree"));
+
+        Level.Instance.ModifyResourceCount("Food", 2);
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 5.6", "mouse 5.5 0", "wait 0.5", "mouse 6.5 0", "wait 0.5");
+        Assert.Equal("Falling", State("Tree"));
+        game.Do("wait 1");
+        Assert.Equal("Stump", State("Tree"));
+    }
+
+    [Fact]
+    public void TheWorkersAnimationFollowsItsDirection()
+    {
+        using var game = Chop(1f);
+        var animator = game.Get<Animator>("Worker");
+        Assert.Equal("RunRight", animator.CurrentStateName);
+        game.Do("wait 1.5");
+        Assert.Equal(("Working", 0), (animator.CurrentStateName, animator.GetInteger(Animator.StringToHash("Angle"))));
+    }
+
+    [Fact]
+    public void PartsAreSortedByDepthAndDropsComeFromThePool()
+    {
+        using var game = Chop(8f);
+        RaiseGoal();
+        Assert.Equal((1, 0), (game.Get<SpriteRenderer>("Worker").sortingOrder, game.Get<SpriteRenderer>("Tree").sortingOrder));
+        Drop first = Drops().First(d => d.DropCount == 3);
+        game.Do("mouse 5.5 0", "wait 0.5", "mouse 6.5 0", "wait 0.5", "mouse 0 5");
+        Level.Instance.ModifyResourceCount("Food", 2);
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 5.6");
+        Assert.Contains(first, Drops());
+    }
+
+    [Fact]
+    public void TooltipsFollowThePointer()
+    {
+        using var game = new Game("Level01");
+        game.Do("wait 1", "mouse 6 1 click", "wait 0.1", "hover " + Menu, "mouse 4 1", "wait 0.1");
+        Assert.Equal(new Vector3(4, 1.5f, 0), Host.Find("LevelUI(Clone)/LevelObjectTooltip").transform.position);
+        game.Do("leave " + Menu, "hover LevelUI(Clone)/MainResourcePanel/Indicator(Clone)");
+        Assert.Equal("Food", game.Get<Text>("LevelUI(Clone)/Tooltip/Info").text);
+        Assert.True(Level.Instance.MouseIsOnUI);
+    }
+
+    [Fact]
+    public void TheCameraIsLetterboxedAndShifted()
+    {
+        ScreensizeManager.FactAspectRatio = 1.25f;
+        try
+        {
+            using var game = new Game("Level01");
+            Assert.Equal(new Rect(0, 1f / 32, 1, 15f / 16), game.Get<Camera>("Main Camera").rect);
+            Assert.True(game.Active("BackgroundCam"));
+            Assert.True(Camera.main.transform.position.x > 0);
+        }
+        finally
+        {
+            ScreensizeManager.FactAspectRatio = 4f / 3f;
+        }
     }
 }

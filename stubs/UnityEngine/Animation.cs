@@ -1,4 +1,5 @@
-// Stand-in for Unity's Animator and legacy Animation: nothing is drawn; played states, clips and parameters are recorded.
+// Stand-in for Unity's Animator and legacy Animation: nothing is drawn; played states, clips and parameters are recorded,
+// and the StateMachineBehaviours of the playing state are called as its state changes and each frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,13 +27,23 @@ namespace UnityEngine
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
+    // A state machine of the controller: the states in it and the behaviours attached to it.
+    [Serializable]
+    public class AnimatorStateMachine
+    {
+        public List<string> States = new List<string>();
+        public List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
+    }
+
     public class Animator : Behaviour
     {
         public static float DefaultStateLength = 1f;
         public static Dictionary<string, float> StateLengths = new Dictionary<string, float>();
+        private static readonly Dictionary<int, string> Names = new Dictionary<int, string>();
 
         public List<string> Parameters = new List<string>();
         public List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
+        public List<AnimatorStateMachine> StateMachines = new List<AnimatorStateMachine>();
 
         [NonSerialized] private Dictionary<int, float> floats;
         [NonSerialized] private Dictionary<int, int> integers;
@@ -55,8 +66,12 @@ namespace UnityEngine
                     crc = (crc >> 1) ^ (0xEDB88320 & (uint)-(int)(crc & 1));
                 }
             }
+            Names[(int)~crc] = name;
             return (int)~crc;
         }
+
+        // The name of the state playing now (null before any).
+        public string CurrentStateName => Names.TryGetValue(stateHash, out string n) ? n : null;
 
         public int layerCount => 1;
 
@@ -89,6 +104,7 @@ namespace UnityEngine
             }
         }
 
+        // The behaviours of the state machine that holds the state leave the old one and enter the new one.
         public void Play(int stateNameHash)
         {
             (playedStates ??= new HashSet<int>()).Add(stateNameHash);
@@ -96,9 +112,31 @@ namespace UnityEngine
             {
                 return;
             }
+            AnimatorStateInfo old = GetCurrentAnimatorStateInfo(0);
+            List<StateMachineBehaviour> leaving = StateBehaviours(stateHash);
             stateHash = stateNameHash;
             stateElapsed = 0f;
             segmentStart = Time.time;
+            if (old.shortNameHash != 0)
+            {
+                leaving.ForEach(b => b.OnStateExit(this, old, 0));
+            }
+            AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
+            StateBehaviours(stateHash).ForEach(b => b.OnStateEnter(this, info, 0));
+        }
+
+        private void Update()
+        {
+            if (stateHash != 0)
+            {
+                AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
+                StateBehaviours(stateHash).ForEach(b => b.OnStateUpdate(this, info, 0));
+            }
+        }
+
+        private List<StateMachineBehaviour> StateBehaviours(int hash)
+        {
+            return Behaviours.Concat(StateMachines.Where(m => m.States.Any(n => StringToHash(n) == hash)).SelectMany(m => m.Behaviours)).ToList();
         }
 
         public bool HasState(int layerIndex, int stateID)
@@ -116,7 +154,7 @@ namespace UnityEngine
             return new AnimatorStateInfo { shortNameHash = stateHash, length = length, normalizedTime = Elapsed() / length, speedMultiplier = 1f };
         }
 
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour => Behaviours.OfType<T>().ToArray();
+        public T[] GetBehaviours<T>() where T : StateMachineBehaviour => Behaviours.Concat(StateMachines.SelectMany(m => m.Behaviours)).OfType<T>().ToArray();
 
         public void SetBool(int id, bool value) => (bools ??= new Dictionary<int, bool>())[id] = value;
         public void SetFloat(string name, float value) => SetFloat(Named(name), value);

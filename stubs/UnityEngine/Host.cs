@@ -248,6 +248,8 @@ namespace UnityEngine
                     return " Slider(" + slider.value.ToString(CultureInfo.InvariantCulture) + interactable + ")";
                 case Image image when image.sprite != null:
                     return " Image(" + image.sprite.name + ")";
+                case Animator animator when animator.CurrentStateName != null:
+                    return " Animator(" + animator.CurrentStateName + ")";
             }
             for (System.Type t = c.GetType(); t != null; t = t.BaseType)
             {

@@ -66,6 +66,16 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
                 state.enabled = false;
             }
         }
+        PlayStateAnimation();
+    }
+
+    // The animator has a state of the same name for each of the object's states.
+    private void PlayStateAnimation()
+    {
+        if (_LevelObjectAnimator != null && CurrentState != null)
+        {
+            _LevelObjectAnimator.Play(AnimatorStringsHashesCache.GetStringHash(CurrentState.StateName));
+        }
     }
 
     public void OnEnable()
@@ -110,6 +120,7 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
             }
         }
         CurrentState = newState;
+        PlayStateAnimation();
         newState.enabled = true;
         SceneSingleton<GameEventDispatcher>.Instance.DispatchEvent(new GameEvent(GameEventType.LevelObjectStateChanged, this));
     }
