@@ -117,8 +117,9 @@ public class LevelTests
     [Fact]
     public void HoveringADropCreditsItAndTheGoalCompletesTheLevel()
     {
-        using var game = Chop(8f);
-        game.Do("mouse 5.5 0", "wait 0.5");
+        using var game = new Game("Splash");
+        SceneSingleton<SceneSwitcher>.Instance.SwitchTo("Level01");
+        game.Do("wait 1", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 8", "mouse 5.5 0", "wait 0.5");
         Assert.Equal("3", Hud()["WoodIcon"]);
         Assert.Equal("Gather wood: 3 of 5", game.Get<Text>("LevelUI(Clone)/GoalPanel/Goal1").text);
         Assert.False(game.Active("LevelUI(Clone)/StatisticsWindow"));
@@ -131,6 +132,9 @@ public class LevelTests
         Assert.Equal((true, true), (results[0].GoldTime, results[1].Unlocked));
         Assert.Equal(game.Get<Text>("LevelUI(Clone)/StatisticsWindow/Total").text, results[0].Scores.ToString());
         Assert.True(Level.Instance.IsComplete());
+
+        game.Do("click LevelUI(Clone)/StatisticsWindow/OkButton", "wait 1");
+        Assert.Equal("Splash", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
     [Fact]
@@ -290,7 +294,9 @@ public class LevelTests
     [Fact]
     public void TheCameraIsLetterboxedAndShifted()
     {
+        float fact = ScreensizeManager.FactAspectRatio, target = ScreensizeManager.TargetAspectRatio;
         ScreensizeManager.FactAspectRatio = 1.25f;
+        ScreensizeManager.TargetAspectRatio = 4f / 3f;
         try
         {
             using var game = new Game("Level01");
@@ -300,7 +306,22 @@ public class LevelTests
         }
         finally
         {
-            ScreensizeManager.FactAspectRatio = 4f / 3f;
+            (ScreensizeManager.FactAspectRatio, ScreensizeManager.TargetAspectRatio) = (fact, target);
         }
+    }
+    [Fact]
+    public void HoveringAnObjectSignalsItsCloudTaskForFiveSecondsAndShowsWhatItProduces()
+    {
+        using var game = new Game("Level01");
+        game.Do("wait 1", "mouse 6 1", "wait 0.1");
+        Assert.Equal(new Vector3(7, 3, 0), Host.Find("LevelUI(Clone)/Cloud").transform.position);
+        Assert.Equal(new[] { "+6" }, Host.Find("LevelUI(Clone)/Cloud/Container/MainCloud/Costs").GetComponentsInChildren<Text>().Select(t => t.text));
+        game.Do("mouse 0 5", "wait 4.5");
+        Assert.True(game.Active("LevelUI(Clone)/Cloud"));
+        game.Do("wait 0.5");
+        Assert.False(game.Active("LevelUI(Clone)/Cloud"));
+
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "mouse 0 5", "wait 5.2", "mouse 6 1", "wait 0.1");
+        Assert.Equal(new[] { "Tree", "+3", "+2" }, Host.Find("LevelUI(Clone)/LevelObjectTooltip").GetComponentsInChildren<Text>().Select(t => t.text));
     }
 }

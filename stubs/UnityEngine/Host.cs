@@ -456,8 +456,11 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        // What is left (made while the last scene was unloaded) is gone too, so no singleton outlives the run.
         internal static void Reset()
         {
+            Objects.ForEach(go => go.destroyed = true);
+            Components.ForEach(c => c.destroyed = true);
             Objects.Clear();
             Components.Clear();
             PendingDestroy.Clear();

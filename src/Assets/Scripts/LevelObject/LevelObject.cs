@@ -18,6 +18,7 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
     private readonly List<LevelObjectState> _RemovedStates = new List<LevelObjectState>();
     private bool _Hidden;
     private bool _PathBlocked;
+    private bool _MouseIsOver;
     private Coroutine _DustCoroutine;
 
     public string LevelObjectType => _LevelObjectType;
@@ -170,6 +171,11 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
         {
             return;
         }
+        if (!_MouseIsOver)
+        {
+            _MouseIsOver = true;
+            ShowTooltips();
+        }
         if (Input.GetMouseButtonDown(0))
         {
             Level.Instance.ContextMenu.HideTooltip();
@@ -179,7 +185,30 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
 
     public void MouseOut()
     {
+        _MouseIsOver = false;
         Level.Instance.ContextMenu.HideTooltip();
+    }
+
+    // Hovering shows what the object is producing, or signals its tasks that have a cloud tooltip.
+    private void ShowTooltips()
+    {
+        StateProducingDrops producing = CurrentState as StateProducingDrops;
+        if (producing != null)
+        {
+            List<IResource> resources = new List<IResource>();
+            List<int> counts = new List<int>();
+            foreach (DropToProduce drop in producing.GetDropsToProduce())
+            {
+                resources.Add(drop.DropPrefab.GetComponent<IResource>());
+                counts.Add(drop.GetDropCount());
+            }
+            Level.Instance.ContextMenu.ShowTooltipProduce(_LevelObjectType, resources, counts);
+            return;
+        }
+        foreach (Task task in CurrentState.Tasks)
+        {
+            Level.Instance.ContextMenu.ShowSignalForTask(task, this);
+        }
     }
 
     #endregion
