@@ -254,7 +254,8 @@ public class LevelTests
         game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 5.6", "mouse 5.5 0", "wait 0.5", "mouse 6.5 0", "wait 0.5");
         Assert.Equal("Falling", State("Tree"));
         game.Do("wait 1");
-        Assert.Equal("Stump", State("Tree"));
+        Assert.Null(Host.Find("Tree"));
+        Assert.Equal(("Stump", new Vector3(6, 1, 0)), (State("Stump(Clone)"), Host.Find("Stump(Clone)").transform.position));
     }
 
     [Fact]
