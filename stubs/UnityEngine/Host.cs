@@ -252,6 +252,8 @@ namespace UnityEngine
                     return FormattableString.Invariant($" at ({animation.transform.localPosition.x:0.#}, {animation.transform.localPosition.y:0.#})");
                 case SpriteRenderer renderer when renderer.sprite != null:
                     return " Sprite(" + renderer.sprite.name + ")";
+                case Animator animator when animator.CurrentStateName != null:
+                    return " Animator(" + animator.CurrentStateName + ")";
             }
             for (System.Type t = c.GetType(); t != null; t = t.BaseType)
             {
@@ -459,8 +461,11 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
+        // What is left (made while the last scene was unloaded) is gone too, so no singleton outlives the run.
         internal static void Reset()
         {
+            Objects.ForEach(go => go.destroyed = true);
+            Components.ForEach(c => c.destroyed = true);
             Objects.Clear();
             Components.Clear();
             PendingDestroy.Clear();
