@@ -138,6 +138,20 @@ public class LevelTests
     }
 
     [Fact]
+    public void AFoundIngredientIsShownAtTheEndAndGoesToTheBackpackOnContinue()
+    {
+        using var game = new Game("Level01");
+        game.Do("wait 1", "mouse 3 1 click", "wait 0.1", "click " + Menu, "wait 6", "mouse 3 0", "wait 1");
+        Assert.Equal("Picked", State("Bush"));
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 8", "mouse 5.5 0", "wait 0.5", "mouse 6.5 0", "wait 0.5");
+        Assert.Equal(0, ProfileManager.GetCurrentProfile().GetInventoryItemCount("IngredientHerb"));
+        game.Do("click LevelUI(Clone)/StatisticsWindow/OkButton");
+        Assert.Equal("Herb (+1)", game.Get<Text>("LevelUI(Clone)/Ingredient/Item1").text);
+        game.Do("click LevelUI(Clone)/Ingredient/OkButton");
+        Assert.Equal(1, ProfileManager.GetCurrentProfile().GetInventoryItemCount("IngredientHerb"));
+    }
+
+    [Fact]
     public void UndrawnDropsAreGatheredAfterThirtySeconds()
     {
         using var game = Chop(7.5f);
