@@ -238,6 +238,19 @@ public class LevelTests
     }
 
     [Fact]
+    public void AScriptedAchievementGoesOnFromItsSavedCountAndPopsUpWhenComplete()
+    {
+        using var game = new Game("Level01", profiles: "{\"Profiles\":[{\"PlayerName\":\"Ann\",\"AchievementResults\":{\"Achievement11\":{\"CurrentCount\":15}}}]}");
+        game.Do("wait 1", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 8", "mouse 5.5 0", "wait 0.5");
+        Assert.Equal((false, 18), (ProfileManager.GetCurrentProfile().GetAchievementResult("Achievement11").Complete, ProfileManager.GetCurrentProfile().GetAchievementResult("Achievement11").CurrentCount));
+        game.Do("mouse 6.5 0", "wait 0.5");
+        Assert.True(ProfileManager.GetCurrentProfile().GetAchievementResult("Achievement11").Complete);
+        Assert.Equal("Lumberjack", game.Get<Text>("LevelUI(Clone)/AchievementsPopup/Title").text);
+        Assert.True(ProfileManager.GetCurrentProfile().NewInAchievements);
+        Assert.Contains("\"Complete\": true", System.IO.File.ReadAllText(Game.ProfilesFile));
+    }
+
+    [Fact]
     public void InLevelAchievementsCountIdlingAndClicks()
     {
         using var game = new Game("Level01");
