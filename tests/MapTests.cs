@@ -40,6 +40,10 @@ public class MapTests
         Assert.Equal(new Vector2(-900, -600), game.Get<RectTransform>("Map/Levels/Flag").anchoredPosition);
         Assert.True(game.Get<Button>("Map/Levels/Level01/Ball").interactable);
         Assert.False(game.Get<Button>("Map/Levels/Level02/Ball").interactable);
+        // The background follows the scroll view: the first level sits at its left edge.
+        Assert.Equal(-5.12f, Host.Find("MapBackground").transform.position.x, 3);
+        game.Do("type Map 1 0");
+        Assert.Equal(5.12f, Host.Find("MapBackground").transform.position.x, 3);
 
         Complete(0, false);
         Reopen(game);

@@ -77,8 +77,11 @@ namespace UnityEngine
                 Engine.Call(() => field.text = text);
             else if (go.GetComponent<Slider>() is Slider slider && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
                 Engine.Call(() => slider.value = value);
+            else if (go.GetComponent<ScrollRect>() is ScrollRect scroll && text.Split(' ') is string[] xy && xy.Length == 2
+                && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float sx) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float sy))
+                Engine.Call(() => scroll.normalizedPosition = new Vector2(sx, sy));
             else
-                Out.WriteLine("type " + path + ": no InputField, or no number for a Slider");
+                Out.WriteLine("type " + path + ": no InputField, no number for a Slider, or no X Y for a ScrollRect");
         }
 
         public static void Mouse(float x, float y, string action)

@@ -175,8 +175,23 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+
         public RectTransform content;
-        public float horizontalNormalizedPosition;
-        public float verticalNormalizedPosition;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+        private Vector2 m_Position;
+
+        public float horizontalNormalizedPosition { get => m_Position.x; set => normalizedPosition = new Vector2(value, m_Position.y); }
+        public float verticalNormalizedPosition { get => m_Position.y; set => normalizedPosition = new Vector2(m_Position.x, value); }
+
+        public Vector2 normalizedPosition
+        {
+            get => m_Position;
+            set
+            {
+                m_Position = new Vector2(Mathf.Clamp(value.x, 0, 1), Mathf.Clamp(value.y, 0, 1));
+                onValueChanged.Invoke(m_Position);
+            }
+        }
     }
 }
