@@ -251,7 +251,7 @@ namespace UnityEngine
                 case Animation animation:
                     return FormattableString.Invariant($" at ({animation.transform.localPosition.x:0.#}, {animation.transform.localPosition.y:0.#})");
                 case SpriteRenderer renderer when renderer.sprite != null:
-                    return " Sprite(" + renderer.sprite.name + ")";
+                    return " Sprite(" + renderer.sprite.name + (renderer.color.a < 1f ? FormattableString.Invariant($", alpha {renderer.color.a:0.##}") : "") + ")";
                 case Animator animator when animator.CurrentStateName != null:
                     return " Animator(" + animator.CurrentStateName + ")";
             }
@@ -260,8 +260,10 @@ namespace UnityEngine
                 if (t.Name == "LevelObject")
                 {
                     object state = null;
+                    object hidden = null;
                     Engine.Call(() => state = c.GetType().GetProperty("CurrentStateName")?.GetValue(c));
-                    return " LevelObject(" + state + ")";
+                    Engine.Call(() => hidden = c.GetType().GetProperty("Hidden")?.GetValue(c));
+                    return " LevelObject(" + state + (true.Equals(hidden) ? ", hidden" : "") + ")";
                 }
             }
             return "";

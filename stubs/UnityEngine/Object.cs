@@ -182,7 +182,9 @@ namespace UnityEngine
             }
             if (Loader.IsSerializableClass(t))
             {
-                object copy = Activator.CreateInstance(t, true);
+                // As the loader does, a class without a parameterless constructor is made without calling one.
+                object copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
                 CopyFields(value, copy, map);
                 return copy;
             }

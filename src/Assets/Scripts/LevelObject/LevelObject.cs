@@ -28,16 +28,13 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
 
     public LevelObjectState CurrentState { get; private set; }
 
+    // A hidden object takes no mouse; the fog's mask and the hiding areas' sprite alpha are its looks.
     public bool Hidden
     {
         get { return _Hidden; }
         set
         {
             _Hidden = value;
-            foreach (Renderer part in GetComponentsInChildren<Renderer>())
-            {
-                part.enabled = !value;
-            }
         }
     }
 
@@ -84,6 +81,7 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
         SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.PathblockerAdded, OnPathblockersChanged);
         SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.PathblockerRemoved, OnPathblockersChanged);
         SceneSingleton<GameEventDispatcher>.Instance.DispatchEvent(new GameEvent(GameEventType.LevelObjectEnable, this));
+        UpdatePathBlocked();
     }
 
     public void OnDisable()
