@@ -81,7 +81,6 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
         SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.PathblockerAdded, OnPathblockersChanged);
         SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.PathblockerRemoved, OnPathblockersChanged);
         SceneSingleton<GameEventDispatcher>.Instance.DispatchEvent(new GameEvent(GameEventType.LevelObjectEnable, this));
-        UpdatePathBlocked();
     }
 
     public void OnDisable()
