@@ -199,6 +199,7 @@ public class HazardTests
         game.Do("mouse 6 0 click", "wait 0.1", "click " + Menu, "wait 4");
         Assert.False(game.Active("LevelObjects/Rock"));
         Assert.Equal("2", Workers());
+        Assert.True(Shown(game, "Freed"));
     }
 
     [Fact]
