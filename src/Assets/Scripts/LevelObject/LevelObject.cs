@@ -28,16 +28,13 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
 
     public LevelObjectState CurrentState { get; private set; }
 
+    // A hidden object takes no mouse; the fog's mask and the hiding areas' sprite alpha are its looks.
     public bool Hidden
     {
         get { return _Hidden; }
         set
         {
             _Hidden = value;
-            foreach (Renderer part in GetComponentsInChildren<Renderer>())
-            {
-                part.enabled = !value;
-            }
         }
     }
 
