@@ -403,17 +403,7 @@ namespace UnityEngine
             if (obj.destroyed)
                 return;
             if (obj is GameObject go)
-            {
-                var all = new List<GameObject>();
-                Collect(go, all);
-                foreach (GameObject g in all)
-                    Array.ForEach(g.components.ToArray(), Disable);
-                foreach (Component c in all.SelectMany(g => g.components.ToArray()).Where(c => c.awoken))
-                    Send(c, "OnDestroy");
-                foreach (GameObject g in all)
-                    g.destroyed = g.components.TrueForAll(c => c.destroyed = true);
-                go.transform.Attach(null);
-            }
+                DestroyNow(new[] { go });
             else if (obj is Component c && !(c is Transform))
             {
                 Disable(c);
@@ -424,6 +414,24 @@ namespace UnityEngine
             }
             else if (!(obj is Component))
                 obj.destroyed = true;
+            Objects.RemoveAll(g => g.destroyed);
+            Components.RemoveAll(c => c.destroyed);
+        }
+
+        // As a scene unloads: every object is disabled before any gets OnDestroy.
+        internal static void DestroyNow(IEnumerable<GameObject> roots)
+        {
+            var all = new List<GameObject>();
+            foreach (GameObject go in roots)
+                Collect(go, all);
+            foreach (GameObject g in all)
+                Array.ForEach(g.components.ToArray(), Disable);
+            foreach (Component c in all.SelectMany(g => g.components.ToArray()).Where(c => c.awoken))
+                Send(c, "OnDestroy");
+            foreach (GameObject g in all)
+                g.destroyed = g.components.TrueForAll(c => c.destroyed = true);
+            foreach (GameObject go in roots)
+                go.transform.Attach(null);
             Objects.RemoveAll(g => g.destroyed);
             Components.RemoveAll(c => c.destroyed);
         }

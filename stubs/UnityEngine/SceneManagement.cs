@@ -1,5 +1,6 @@
 // Stand-in for Unity's SceneManager: scenes are JSON files in the host's scene folders, loaded asynchronously.
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 
@@ -80,11 +81,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void Unload(Scene scene, bool everything)
         {
-            foreach (GameObject go in Engine.Objects.ToArray())
-            {
-                if (go.transform.parent is null && !go.destroyed && (everything || go.scene.handle == scene.handle))
-                    Engine.DestroyNow(go);
-            }
+            Engine.DestroyNow(Engine.Objects.Where(go => go.transform.parent is null && !go.destroyed && (everything || go.scene.handle == scene.handle)).ToArray());
             Engine.Call(() => sceneUnloaded?.Invoke(scene));
         }
 

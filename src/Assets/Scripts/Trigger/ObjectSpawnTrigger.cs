@@ -18,7 +18,7 @@ public class ObjectSpawnTrigger : Trigger
     {
         base.StopListening();
         StopListening(GameEventType.LevelObjectSpawned);
-        if (_delayProcess != null && Level.Instance != null)
+        if (_delayProcess != null)
         {
             Level.Instance.StopCoroutine(_delayProcess);
             _delayProcess = null;
