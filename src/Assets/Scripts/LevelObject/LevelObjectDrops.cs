@@ -24,6 +24,8 @@ public class LevelObjectDrops : MonoBehaviour
             DropToProduce dropToProduce = _Drops[i];
             GameObject instance = SceneSingleton<PrefabsCache>.Instance.GetCachedInstanceForPrefab(dropToProduce.DropPrefab, null);
             instance.transform.position = transform.position + new Vector3(i - (_Drops.Count - 1) * 0.5f, -1f, 0);
+            // Level.AddDrop keeps a new kind of drop as a resource named after the drop's object.
+            instance.name = dropToProduce.Name;
             // A pooled drop was disabled when it was gathered.
             Drop drop = instance.GetComponent<Drop>();
             drop.enabled = true;

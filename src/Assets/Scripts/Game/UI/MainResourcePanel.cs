@@ -25,6 +25,6 @@ public class MainResourcePanel : ResourcePanel
         base.AddDrop(drop);
         IResourceIndicator indicator;
         ResourceIndicators.TryGetValue(drop.ResourceType, out indicator);
-        FlyDropTo(drop, indicator != null ? (indicator as ResourceIndicator).transform.position : transform.position);
+        FlyDropTo(drop, indicator != null ? (indicator as UnityEngine.MonoBehaviour).transform.position : transform.position);
     }
 }
