@@ -194,4 +194,17 @@ public class BonusTests
         Assert.Equal(("BonusWaterRuneOff", 1), (game.Get<Image>(Panel + "WaterRune/Icon").sprite.name, Food()));
         Assert.False(Inventory("WaterRune").IsActive());
     }
+
+    // Completing the level uses up one of each consumable of the level's item bonuses that the player has.
+    [Theory]
+    [InlineData("\"PotionSpeed\":2", 1)]
+    [InlineData("", 0)]
+    public void CompletingTheLevelUsesUpTheConsumablesThePlayerHas(string counts, int left)
+    {
+        using var game = Level(Player(counts));
+        OpenChest(game);
+        game.Do("click " + Panel + "Growth", "click " + Panel + "AutoDrop", "click " + Panel + "Ripe", "wait 10");
+        Assert.True(global::Level.Instance.IsComplete());
+        Assert.Equal(left, ProfileManager.GetCurrentProfile().GetInventoryItemCount("PotionSpeed"));
+    }
 }

@@ -439,7 +439,7 @@ public class Level : MonoBehaviour {
 
 
 		foreach (var levelBonus in InventoryBonuses.Bonuses) {
-			if (levelBonus.GetInventoryItem ().IsConsumable ()) {
+			if (levelBonus.GetInventoryItem ().IsConsumable () && ProfileManager.GetCurrentProfile ().GetInventoryItemCount (levelBonus.GetInventoryItem ().GetItemType ()) > 0) {
 				ProfileManager.GetCurrentProfile ().ConsumeInventoryItem (levelBonus.GetInventoryItem ().GetItemType (), 1);
 			}
 		}
