@@ -115,6 +115,17 @@ public class BonusTests
         Assert.Equal("Gathering", State("Tree"));
     }
 
+    // The mud between the start and the chest halves the walk (3 units at 1.5 a second); boots of grade 3 lift that limit.
+    [Theory]
+    [InlineData("", "Running")]
+    [InlineData("\"Boots\":\"MaleTabHeroSlot1\"", "Working")]
+    public void BootsLimitHowMuchTheMudSlowsTheWorkers(string equipped, string state)
+    {
+        using var game = Level(Player("\"Boots\":1", "\"Boots\":3", equipped));
+        game.Do("mouse -3 1 click", "wait 0.1", "click " + Menu, "wait 1.3");
+        Assert.Equal(state, State("Worker"));
+    }
+
     [Fact]
     public void RunesAndDropsGiveMoreWoodAndCheaperBonuses()
     {
