@@ -5,7 +5,8 @@ using Xunit;
 
 // Level02: a worker at (0,0); a tree at (6,1) whose Chop costs the worker and 10 Food (of 40), takes a 2 s walk,
 // 4 s of work and 4 s of growth, and gives 3 Wood at (6,0); a chest at (-3,1) whose Open gives six bonus drops
-// at x = -5.5 .. -0.5, y = 0; a gate at (3,2). The level's own bonus adds 30 s to the gold time (60 s).
+// at x = -5.5 .. -0.5, y = 0, past mud that halves the walk; a gate at (3,2). The level's own bonus adds 30 s to the
+// gold time (60 s).
 public class BonusTests
 {
     private const string Menu = "LevelUI(Clone)/ContextMenu/ContextMenuItem(Clone)";
