@@ -100,7 +100,8 @@ public class PlayerProfile
 
     public void ConsumeInventoryItem(string itemType, int count)
     {
-        InventoryCounts[itemType] = GetInventoryItemCount(itemType) - count;
+        // Level uses up every consumable its bonuses name at the end, owned or not: a count never goes below none.
+        InventoryCounts[itemType] = Math.Max(0, GetInventoryItemCount(itemType) - count);
     }
 
     public void UpgradeInventoryItem(string itemType)
