@@ -37,19 +37,14 @@ public class BackpackAchievements : MonoBehaviour {
         allStarsResult = ProfileManager.GetCurrentProfile().GetAchievementResult(allStars.name);
         runeMasterResult = ProfileManager.GetCurrentProfile().GetAchievementResult(runeMaster.name);
 
+        SceneSingleton<GameEventDispatcher>.Instance.RemoveEventListener(GameEventType.InventoryItemCraft, OnItemCraft);
+        SceneSingleton<GameEventDispatcher>.Instance.RemoveEventListener(GameEventType.InventoryItemUpgrade, OnItemUpgrade);
         SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.InventoryItemCraft, OnItemCraft);
         SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.InventoryItemUpgrade, OnItemUpgrade);
 
         
         if (!runeMasterResult.Complete) {
             StartCoroutine(DelayRune());
-        }
-    }
-
-    public void OnDisable() {
-        if (GameEventDispatcher.Instance != null) {
-            GameEventDispatcher.Instance.RemoveEventListener(GameEventType.InventoryItemCraft, OnItemCraft);
-            GameEventDispatcher.Instance.RemoveEventListener(GameEventType.InventoryItemUpgrade, OnItemUpgrade);
         }
     }
 
