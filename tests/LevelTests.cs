@@ -319,6 +319,18 @@ public class LevelTests
         Assert.True(Level.Instance.MouseIsOnUI);
     }
 
+    // The main menu's Delete button has a tooltip, shown only while the button can be clicked.
+    [Theory]
+    [InlineData(1, false)]
+    [InlineData(2, true)]
+    public void AButtonShowsItsTooltipOnlyWhileInteractable(int players, bool shown)
+    {
+        string names = string.Join(",", Enumerable.Range(1, players).Select(i => "{\"PlayerName\":\"P" + i + "\",\"GameMode\":0}"));
+        using var game = new Game("Main", profiles: "{\"ActiveProfileIndex\":0,\"Profiles\":[" + names + "]}");
+        game.Do("wait 1", "click MainMenu/PlayersButton", "hover MainMenu/PlayersWindow/DeletePlayerButton", "wait 0.1");
+        Assert.Equal(shown, game.Active("MainMenu/Tooltip"));
+    }
+
     [Fact]
     public void TheCameraIsLetterboxedAndShifted()
     {
