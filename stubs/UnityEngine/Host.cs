@@ -305,10 +305,19 @@ namespace UnityEngine
         internal static GameObject FindPath(IEnumerable<GameObject> roots, string path)
         {
             string[] names = path.Split('/');
-            GameObject found = roots.FirstOrDefault(r => r.name == names[0]);
+            GameObject found = Nth(roots, names[0]);
             for (int i = 1; i < names.Length && found != null; i++)
-                found = found.transform.children.Find(c => c.name == names[i])?.gameObject;
+                found = Nth(found.transform.children.Select(c => c.gameObject), names[i]);
             return found;
+        }
+
+        // "Name#2": the second object of that name, in the order show lists them.
+        private static GameObject Nth(IEnumerable<GameObject> objects, string name)
+        {
+            int hash = name.LastIndexOf('#');
+            int n = hash > 0 && int.TryParse(name.Substring(hash + 1), out int k) && k > 0 ? k : 1;
+            string plain = n > 1 || name.EndsWith("#1") ? name.Substring(0, hash) : name;
+            return objects.Where(o => o.name == plain).Skip(n - 1).FirstOrDefault();
         }
 
         internal static void Call(Action action)
