@@ -127,6 +127,15 @@ public class BonusTests
         Assert.Equal(state, State("Worker"));
     }
 
+    // The mud's waypoints pick the worker's second animation set.
+    [Fact]
+    public void TheWorkerWadesThroughTheMud()
+    {
+        using var game = Level(Player(""));
+        game.Do("mouse -3 1 click", "wait 0.1", "click " + Menu, "wait 0.5");
+        Assert.Equal("WadeDown", game.Get<Animator>("Worker").CurrentStateName);
+    }
+
     [Fact]
     public void RunesAndDropsGiveMoreWoodAndCheaperBonuses()
     {
