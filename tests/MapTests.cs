@@ -230,6 +230,8 @@ public class MapTests
         game.Do("click Map/BonusLevelsButton", "wait 1");
 
         Assert.Equal("BonusMap", SceneManager.GetActiveScene().name);
+        game.Do("hover Map/Levels/Level61/Ball");
+        Assert.Equal("Level 46", game.Get<Text>("Map/Tooltip/Header").text);
         game.Do("click Map/BackButton", "wait 1");
         Assert.Equal("Map", SceneManager.GetActiveScene().name);
     }
