@@ -233,6 +233,8 @@ public class BackpackTests
         Assert.Equal(("MainMenuMusic", "Play"), (Music(), Text(game, "Extras/Music/Track1/Play/Label")));
         game.Do("click Extras/Music/Track2/Play", "click Extras/Music/CloseButton");
         Assert.Equal("MainMenuMusic", Music());
+        game.Do("click Extras/MusicButton");
+        Assert.Equal("Play", Text(game, "Extras/Music/Track2/Play/Label"));
 
         game.Do("click Extras/MusicButton", "click Extras/Music/Track2/Save");
         Assert.True(File.Exists(Path.Combine(System.Environment.GetEnvironmentVariable("HOME"), "Music", "Program", "Track2.ogg")));

@@ -45,6 +45,10 @@ public class MusicWindow : MonoBehaviour
 
     private void OnDisable()
     {
+        if (CurrentPlayButton != null)
+        {
+            CurrentPlayButton.GetComponentInChildren<LocalizedText>(true).SetKey("btn_play");
+        }
         CurrentPlayButton = null;
         SceneSingleton<AudioManager>.Instance.PlayMusic(Clips[Clips.Length - 1]);
     }
