@@ -277,4 +277,18 @@ public class MapTests
         Assert.False(game.Active("Map/Strategy"));
         Assert.True(game.Active("Map/HeroIcon"));
     }
+
+    [Fact]
+    public void TheStrategyGuideOpensOnTheLevelUnlockedAfterTheLastLevelScene()
+    {
+        using var game = new Game("Map");
+        for (int i = 0; i < 3; i++)
+        {
+            Complete(i, false);
+        }
+        Reopen(game);
+        game.Do("click Map/StrategyButton", "wait 0.1");
+        Assert.Equal("Level 4", game.Get<Text>("Map/Strategy/Number").text);
+        Assert.Contains("Gather the wood until the goal is met.", game.Get<Text>("Map/Strategy/Walkthrough").text);
+    }
 }
