@@ -234,11 +234,16 @@ namespace UnityEngine
                 }
                 return list;
             }
-            // Like Unity's serializer, a class without a parameterless constructor is made without calling one.
-            object obj = current ?? (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t));
+            object obj = current ?? NewSerialized(t);
             SetFields(obj, v, where, ctx);
             return obj;
+        }
+
+        // Like Unity's serializer, a class without a parameterless constructor is made without calling one.
+        internal static object NewSerialized(Type t)
+        {
+            return t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         }
 
         private static Object Reference(string s, Type t, Context ctx, string where)

@@ -182,9 +182,7 @@ namespace UnityEngine
             }
             if (Loader.IsSerializableClass(t))
             {
-                // As the loader does, a class without a parameterless constructor is made without calling one.
-                object copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                    ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                object copy = Loader.NewSerialized(t);
                 CopyFields(value, copy, map);
                 return copy;
             }
