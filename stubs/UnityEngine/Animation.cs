@@ -40,6 +40,7 @@ namespace UnityEngine
         public static float DefaultStateLength = 1f;
         public static Dictionary<string, float> StateLengths = new Dictionary<string, float>();
         private static readonly Dictionary<int, string> Names = new Dictionary<int, string>();
+        private static readonly Dictionary<string, int> Hashes = new Dictionary<string, int>();
 
         public List<string> Parameters = new List<string>();
         public List<StateMachineBehaviour> Behaviours = new List<StateMachineBehaviour>();
@@ -60,6 +61,10 @@ namespace UnityEngine
 
         public static int StringToHash(string name)
         {
+            if (Hashes.TryGetValue(name, out int hash))
+            {
+                return hash;
+            }
             uint crc = 0xFFFFFFFF;
             foreach (byte b in Encoding.UTF8.GetBytes(name))
             {
@@ -70,7 +75,7 @@ namespace UnityEngine
                 }
             }
             Names[(int)~crc] = name;
-            return (int)~crc;
+            return Hashes[name] = (int)~crc;
         }
 
         // The name of the state playing now (null before any).
