@@ -16,7 +16,6 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
     [SerializeField] private LevelObjectSortablePart _SortablePart;
 
     private readonly List<LevelObjectState> _RemovedStates = new List<LevelObjectState>();
-    private bool _Hidden;
     private bool _PathBlocked;
     private bool _MouseIsOver;
     private Coroutine _DustCoroutine;
@@ -29,14 +28,7 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
     public LevelObjectState CurrentState { get; private set; }
 
     // A hidden object takes no mouse; the fog's mask and the hiding areas' sprite alpha are its looks.
-    public bool Hidden
-    {
-        get { return _Hidden; }
-        set
-        {
-            _Hidden = value;
-        }
-    }
+    public bool Hidden { get; set; }
 
     public string CurrentStateName
     {
@@ -251,7 +243,8 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
     public List<DropToProduce> GetTaskDrops(Task task)
     {
         LevelObjectState state = GetStateComponentByName(task.TargetStateDescription.GetStateName());
-        for (int i = 0; state != null && i < GetComponents<LevelObjectState>().Length; i++)
+        int statesCount = GetComponents<LevelObjectState>().Length;
+        for (int i = 0; state != null && i < statesCount; i++)
         {
             if (state is StateProducingDrops)
             {
