@@ -18,6 +18,14 @@ public class MapTests
         Storyline.CompleteCurrentLevel(gold, scores);
     }
 
+    private static void CompleteFirst(int count, bool gold = false)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Complete(i, gold);
+        }
+    }
+
     private static void Reopen(Game game)
     {
         SceneSingleton<SceneSwitcher>.Instance.SwitchTo("Map");
@@ -149,10 +157,7 @@ public class MapTests
     public void GoldBonusAndAllLevelsAchievementsNeedEveryLevel()
     {
         using var game = new Game("Map");
-        for (int i = 0; i < 59; i++)
-        {
-            Complete(i, true);
-        }
+        CompleteFirst(59, true);
         Assert.False(Done("Achievement9"));
         Assert.True(Done("Achievement10"));
         Complete(59, false);
@@ -199,10 +204,7 @@ public class MapTests
     public void TheLastComicAdvancesOnClickAndReturnsToTheMainMenu()
     {
         using var game = new Game("Map");
-        for (int i = 0; i < 45; i++)
-        {
-            Complete(i, false);
-        }
+        CompleteFirst(45);
         Reopen(game);
         Assert.Equal("ComicEnd1", game.Get<Image>("Comics/Picture").sprite.name);
 
@@ -218,10 +220,7 @@ public class MapTests
     public void TheBonusLevelsButtonWaitsForLevel45()
     {
         using var game = new Game("Map");
-        for (int i = 0; i < 44; i++)
-        {
-            Complete(i, false);
-        }
+        CompleteFirst(44);
         game.Do("click Map/BonusLevelsButton");
         Assert.True(game.Active("Map/UnavailableWindow"));
         game.Do("click Map/UnavailableWindow/OkButton");
@@ -282,10 +281,7 @@ public class MapTests
     public void TheStrategyGuideOpensOnTheLevelUnlockedAfterTheLastLevelScene()
     {
         using var game = new Game("Map");
-        for (int i = 0; i < 3; i++)
-        {
-            Complete(i, false);
-        }
+        CompleteFirst(3);
         Reopen(game);
         game.Do("click Map/StrategyButton", "wait 0.1");
         Assert.Equal("Level 4", game.Get<Text>("Map/Strategy/Number").text);
