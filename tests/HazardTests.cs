@@ -224,9 +224,23 @@ public class HazardTests
         game.Do("wait 8.5");
         Assert.True(Shown(game, "Robber"));
         game.Do("mouse 0 0 click", "wait 0.1");
-        Assert.True(Shown(game, "Robber"));
-        Order(game, "3 3");
         Assert.False(Shown(game, "Robber"));
+    }
+
+    [Fact]
+    public void AHintHeldForTheLevelStartQueuesBehindTheDialogsOnScreen()
+    {
+        using var game = Play("{\"GameMode\":0,\"ShowTutor\":true}");
+        game.Do("wait 8");
+        Assert.Equal("Damaging", State(Robber));
+        Order(game, "3 3");
+        Assert.Equal((true, false, false), (Shown(game, "RockHint"), Shown(game, "Robber"), Shown(game, "TowerHint")));
+        game.Do("wait 10");
+        Assert.Equal((false, true, false), (Shown(game, "RockHint"), Shown(game, "Robber"), Shown(game, "TowerHint")));
+        game.Do("mouse 0 0 click", "wait 0.1");
+        Assert.Equal((false, true), (Shown(game, "Robber"), Shown(game, "TowerHint")));
+        game.Do("wait 10");
+        Assert.Null(Level.Instance.DialogUI.ActiveMessage);
     }
 
     [Theory]

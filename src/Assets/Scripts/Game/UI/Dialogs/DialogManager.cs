@@ -92,7 +92,7 @@ public class DialogManager : SceneSingleton<DialogManager>
 			return;
 		}
 
-		PerformShowDialog (firstLevelTutor);
+		ShowDialog (firstLevelTutor);
 
 		firstLevelTutor = null;
 	}
