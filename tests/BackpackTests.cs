@@ -255,19 +255,23 @@ public class BackpackTests
     }
 
     [Fact]
-    public void CreditsChangeTheSlideEveryDelayAndHearAMouseUp()
+    public void CreditsChangeTheSlideEveryDelayEachTimeTheyAreOpenedAndHearAMouseUp()
     {
         using var game = new Game("Extras");
-        game.Do("click Extras/CreditsButton", "wait 3");
-        Assert.True(game.Active("Extras/Credits/Slide1"));
-        string[] shown = new string[3];
-        for (int i = 0; i < 3; i++)
+        for (int visit = 0; visit < 2; visit++)
         {
-            game.Do("wait 3");
-            shown[i] = Enumerable.Range(1, 3).Select(n => "Slide" + n).Single(s => game.Active("Extras/Credits/" + s));
+            game.Do("click Extras/CreditsButton", "wait 3");
+            Assert.True(game.Active("Credits/Slide1"));
+            string[] shown = new string[3];
+            for (int i = 0; i < 3; i++)
+            {
+                game.Do("wait 3");
+                shown[i] = Enumerable.Range(1, 3).Select(n => "Slide" + n).Single(s => game.Active("Credits/" + s));
+            }
+            Assert.Equal(new[] { "Slide2", "Slide3", "Slide1" }, shown);
+            game.Do("click Credits/ExtrasButton", "wait 0.5");
         }
-        Assert.Equal(new[] { "Slide2", "Slide3", "Slide1" }, shown);
-        game.Do("mouse 0 0 click");
+        game.Do("click Extras/CreditsButton", "wait 0.5", "mouse 0 0 click");
         Assert.Contains("click", game.Output.ToString());
     }
 }
