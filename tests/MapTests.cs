@@ -268,7 +268,7 @@ public class MapTests
         game.Do("click Map/Strategy/Levels/Level_1");
         Assert.Equal("Level 2", game.Get<Text>("Map/Strategy/Number").text);
         Assert.Equal("Screenshot02", game.Get<Image>("Map/Strategy/Screenshot").sprite.name);
-        Assert.Contains("Build a sawmill", game.Get<Text>("Map/Strategy/Walkthrough").text);
+        Assert.Contains("Gather 15 Wood", game.Get<Text>("Map/Strategy/Walkthrough").text);
         Assert.False(game.Active("Map/HeroIcon"));
 
         game.Do("key Escape", "wait 0.1");
@@ -286,5 +286,23 @@ public class MapTests
         game.Do("click Map/StrategyButton", "wait 0.1");
         Assert.Equal("Level 4", game.Get<Text>("Map/Strategy/Number").text);
         Assert.Contains("Gather the wood until the goal is met.", game.Get<Text>("Map/Strategy/Walkthrough").text);
+    }
+
+    [Fact]
+    public void TheStrategyGuideHasAWalkthroughForEachLevelTheMapsCanUnlock()
+    {
+        using var game = new Game("Map");
+        CompleteFirst(45, true);
+        Complete(60, false);
+        Profile.GetLevelResults().ForEach(r => r.UnlockProcessed = r.Unlocked);
+        Reopen(game);
+        game.Do("click Map/StrategyButton", "wait 0.1");
+        foreach (var (button, number, goal) in new[] { ("Level_44", "Level 45", "Gather 60 Stone"), ("Level_45", "Bonus level 1", "Gather 30 Gold"),
+            ("Level_59", "Bonus level 15", "Gather 90 Gold"), ("Level_60", "Level 46", "Gather 50 Wood"), ("Level_61", "Level 47", "Gather 40 Food") })
+        {
+            game.Do("click Map/Strategy/Levels/" + button);
+            Assert.Equal((number, number), (game.Get<Text>("Map/Strategy/Number").text, game.Get<Text>("Map/Strategy/Name").text));
+            Assert.Contains(goal, game.Get<Text>("Map/Strategy/Walkthrough").text);
+        }
     }
 }
