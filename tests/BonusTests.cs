@@ -5,8 +5,8 @@ using Xunit;
 
 // Level02: a worker at (0,0); a tree at (6,1) whose Chop costs the worker and 10 Food (of 40), takes a 2 s walk,
 // 4 s of work and 4 s of growth, and gives 3 Wood at (6,0); a chest at (-3,1) whose Open gives six bonus drops
-// at x = -5.5 .. -0.5, y = 0, past mud that halves the walk; a gate at (3,2). The level's own bonus adds 30 s to the
-// gold time (60 s).
+// at x = -5.5 .. -0.5, y = 0, past mud (from the start to (-2.5,0)) that halves the walk; a gate at (3,2).
+// The level's own bonus adds 30 s to the gold time (60 s).
 public class BonusTests
 {
     private const string Menu = "LevelUI(Clone)/ContextMenu/ContextMenuItem(Clone)";
@@ -127,13 +127,19 @@ public class BonusTests
         Assert.Equal(state, State("Worker"));
     }
 
-    // The mud's waypoints pick the worker's second animation set.
+    // The mud's waypoints pick the worker's second animation set; a task cancelled there is cancelled once he is out.
     [Fact]
-    public void TheWorkerWadesThroughTheMud()
+    public void TheWorkerWadesThroughTheMudAndACancelThereWaitsTillHeLeavesIt()
     {
         using var game = Level(Player(""));
         game.Do("mouse -3 1 click", "wait 0.1", "click " + Menu, "wait 0.5");
         Assert.Equal("WadeDown", game.Get<Animator>("Worker").CurrentStateName);
+        game.Do("mouse -3 1 click", "wait 0.1");
+        Assert.Equal(("Closed", "Running"), (State("Chest"), State("Worker")));
+        game.Do("wait 2");
+        Assert.Equal("Idle", State("Worker"));
+        game.Do("mouse -3 1 click", "wait 0.1", "click " + Menu, "wait 5");
+        Assert.Equal("Gathering", State("Chest"));
     }
 
     [Fact]

@@ -138,10 +138,16 @@ public class LevelTests
     }
 
     [Fact]
-    public void AFoundIngredientIsShownAtTheEndAndGoesToTheBackpackOnContinue()
+    public void AFoundIngredientIsLeftOutOfTheTooltipsShownAtTheEndAndGoesToTheBackpackOnContinue()
     {
         using var game = new Game("Level01");
-        game.Do("wait 1", "mouse 3 1 click", "wait 0.1", "click " + Menu, "wait 6", "mouse 3 0", "wait 1");
+        game.Do("wait 1", "mouse 3 1 click", "wait 0.1", "hover " + Menu);
+        Assert.Equal("1", game.Get<Text>("LevelUI(Clone)/LevelObjectTooltip/Costs/CostIcon(Clone)/Count").text);
+        game.Do("leave " + Menu, "click " + Menu, "mouse 10 10", "wait 3.5", "mouse 3 1", "wait 0.2");
+        Assert.Equal("Producing", State("Bush"));
+        Assert.Equal("Bush", game.Get<Text>("LevelUI(Clone)/LevelObjectTooltip/Header").text);
+        game.Do("wait 2.3", "mouse 3 0", "wait 1");
+        Assert.DoesNotContain("Exception", game.Output.ToString());
         Assert.Equal("Picked", State("Bush"));
         game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 8", "mouse 5.5 0", "wait 0.5", "mouse 6.5 0", "wait 0.5");
         Assert.Equal(0, ProfileManager.GetCurrentProfile().GetInventoryItemCount("IngredientHerb"));

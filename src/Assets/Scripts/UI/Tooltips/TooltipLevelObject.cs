@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A level object's tooltip: its header, then one icon a cost (red when short) and one a produced resource.
+// A level object's tooltip: its header, then one icon a cost (red when short) and one a produced resource
+// (a drop that is no resource, such as a found item, is left out).
 public class TooltipLevelObject : BaseTooltip
 {
     [SerializeField] private LocalizedText Header;
@@ -26,7 +27,10 @@ public class TooltipLevelObject : BaseTooltip
         Clear();
         for (int i = 0; i < resources.Count; i++)
         {
-            AddIcon(resources[i].ResourceIcon, "+" + counts[i], TooltipResourceTextColor.NeutralColor);
+            if (resources[i] != null)
+            {
+                AddIcon(resources[i].ResourceIcon, "+" + counts[i], TooltipResourceTextColor.NeutralColor);
+            }
         }
     }
 
@@ -36,7 +40,11 @@ public class TooltipLevelObject : BaseTooltip
         AddCosts(costs);
         foreach (DropToProduce drop in drops)
         {
-            AddIcon(drop.DropPrefab.GetComponent<IResource>().ResourceIcon, "+" + drop.GetDropCount(), TooltipResourceTextColor.NeutralColor);
+            IResource resource = drop.DropPrefab.GetComponent<IResource>();
+            if (resource != null)
+            {
+                AddIcon(resource.ResourceIcon, "+" + drop.GetDropCount(), TooltipResourceTextColor.NeutralColor);
+            }
         }
     }
 
