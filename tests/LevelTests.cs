@@ -192,6 +192,22 @@ public class LevelTests
         Assert.Equal("Working", State("Worker"));
     }
 
+    [Fact]
+    public void TheCoinBlinksInTheGoldTimesLastTenSecondsAndFadesAfterIt()
+    {
+        using var game = new Game("Level01");
+        Image coin = game.Get<Image>("LevelUI(Clone)/TimePanel/Coin");
+        game.Do("wait 1", "mouse 3 1 click", "wait 0.1", "click " + Menu, "mouse 10 10", "wait 49.5");
+        Assert.Equal(1f, coin.color.a);
+        game.Do("wait 0.6");
+        Assert.InRange(coin.color.a, 0.4f, 0.95f);
+        game.Do("wait 10.5");
+        Assert.InRange(game.Get<RectTransform>("LevelUI(Clone)/TimePanel/Progress").rect.height, -1f, 0f);
+        float fading = coin.color.a;
+        game.Do("wait 10");
+        Assert.True(coin.color.a < fading - 0.9f);
+    }
+
     // Campaign: 10000 + (gold - t) x 100 under the gold time, else 2000; the other mode: 10000 + gold x 100.
     // Either way plus each resource x its ScoresModifier (Wood 5 x 10, Worker 1 x 100).
     [Theory]

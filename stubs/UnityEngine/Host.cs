@@ -250,7 +250,9 @@ namespace UnityEngine
                 case Slider slider:
                     return " Slider(" + slider.value.ToString(CultureInfo.InvariantCulture) + interactable + ")";
                 case Image image when image.sprite != null:
-                    return " Image(" + image.sprite.name + ")";
+                    return " Image(" + image.sprite.name + (image.color.a < 1f ? FormattableString.Invariant($", alpha {image.color.a:0.##}") : "") + ")";
+                case RectTransform rect when rect.sized:
+                    return FormattableString.Invariant($" height {rect.rect.height:0.#}");
                 case Animation animation:
                     return FormattableString.Invariant($" at ({animation.transform.localPosition.x:0.#}, {animation.transform.localPosition.y:0.#})");
                 case SpriteRenderer renderer when renderer.sprite != null:

@@ -116,8 +116,12 @@ namespace UnityEngine
             }
         }
 
+        // Set once code sizes it, so that the player's show prints the height.
+        internal bool sized;
+
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
+            sized = true;
             Vector2 parentSize = ParentSize();
             if (axis == Axis.Horizontal)
                 m_SizeDelta.x = size - parentSize.x * (m_AnchorMax.x - m_AnchorMin.x);
