@@ -234,6 +234,8 @@ namespace UnityEngine
                 Describe(child.gameObject, path + "/" + child.name, sb);
         }
 
+        private static string Alpha(Color color) => color.a < 1f ? FormattableString.Invariant($", alpha {color.a:0.##}") : "";
+
         private static string Describe(Component c)
         {
             string interactable = c is Selectable s && !s.interactable ? ", not interactable" : "";
@@ -250,13 +252,13 @@ namespace UnityEngine
                 case Slider slider:
                     return " Slider(" + slider.value.ToString(CultureInfo.InvariantCulture) + interactable + ")";
                 case Image image when image.sprite != null:
-                    return " Image(" + image.sprite.name + (image.color.a < 1f ? FormattableString.Invariant($", alpha {image.color.a:0.##}") : "") + ")";
+                    return " Image(" + image.sprite.name + Alpha(image.color) + ")";
                 case RectTransform rect when rect.sized:
                     return FormattableString.Invariant($" height {rect.rect.height:0.#}");
                 case Animation animation:
                     return FormattableString.Invariant($" at ({animation.transform.localPosition.x:0.#}, {animation.transform.localPosition.y:0.#})");
                 case SpriteRenderer renderer when renderer.sprite != null:
-                    return " Sprite(" + renderer.sprite.name + (renderer.color.a < 1f ? FormattableString.Invariant($", alpha {renderer.color.a:0.##}") : "") + ")";
+                    return " Sprite(" + renderer.sprite.name + Alpha(renderer.color) + ")";
                 case Animator animator when animator.CurrentStateName != null:
                     return " Animator(" + animator.CurrentStateName + ")";
             }
