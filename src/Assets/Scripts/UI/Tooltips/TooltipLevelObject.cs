@@ -27,10 +27,7 @@ public class TooltipLevelObject : BaseTooltip
         Clear();
         for (int i = 0; i < resources.Count; i++)
         {
-            if (resources[i] != null)
-            {
-                AddIcon(resources[i].ResourceIcon, "+" + counts[i], TooltipResourceTextColor.NeutralColor);
-            }
+            AddProduce(resources[i], counts[i]);
         }
     }
 
@@ -40,11 +37,7 @@ public class TooltipLevelObject : BaseTooltip
         AddCosts(costs);
         foreach (DropToProduce drop in drops)
         {
-            IResource resource = drop.DropPrefab.GetComponent<IResource>();
-            if (resource != null)
-            {
-                AddIcon(resource.ResourceIcon, "+" + drop.GetDropCount(), TooltipResourceTextColor.NeutralColor);
-            }
+            AddProduce(drop.DropPrefab.GetComponent<IResource>(), drop.GetDropCount());
         }
     }
 
@@ -58,6 +51,14 @@ public class TooltipLevelObject : BaseTooltip
             }
             Sprite icon = cost.GetCostType() == TaskCostType.LevelGoalCost ? null : cost.GetIcon();
             AddIcon(icon, cost.GetCount().ToString(), cost.IsAvailable() ? TooltipResourceTextColor.EnoughColor : TooltipResourceTextColor.NotEnoughColor);
+        }
+    }
+
+    private void AddProduce(IResource resource, int count)
+    {
+        if (resource != null)
+        {
+            AddIcon(resource.ResourceIcon, "+" + count, TooltipResourceTextColor.NeutralColor);
         }
     }
 
