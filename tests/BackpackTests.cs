@@ -83,6 +83,17 @@ public class BackpackTests
     }
 
     [Fact]
+    public void CraftAndUpgradeButtonsEnableOnceTheShortIngredientIsGathered()
+    {
+        using var game = new Game("Backpack", profiles: Seed("\"Hat\":1,\"IngredientHerb\":1", ",\"InventoryGrades\":{\"Hat\":1}"));
+        Assert.False(game.Get<Button>(Tab + "PotionSpeed/Craft").interactable || game.Get<Button>(Tab + "Hat/Upgrade").interactable);
+        // As a level's end adds a found herb to the profile.
+        ProfileManager.GetCurrentProfile().AddInventoryItem("IngredientHerb", true);
+        game.Do("click Backpack/Window/CloseButton", "click Backpack/OpenButton");
+        Assert.True(game.Get<Button>(Tab + "PotionSpeed/Craft").interactable && game.Get<Button>(Tab + "Hat/Upgrade").interactable);
+    }
+
+    [Fact]
     public void UpgradingConsumesTheIngredientsRaisesTheGradeAndHidesAtTheTop()
     {
         var game = new Game("Backpack", profiles: Seed("\"Boots\":1,\"Hat\":1,\"IngredientHerb\":2,\"IngredientCrystal\":2", ",\"InventoryGrades\":{\"Boots\":1,\"Hat\":1}"));

@@ -23,6 +23,8 @@ public class UpgradableItemSlot : CraftableItemSlot
         Star.gameObject.SetActive(ItemCount != 0);
         Craft.gameObject.SetActive(ItemCount == 0);
         Upgrade.gameObject.SetActive(ItemCount != 0);
+        Craft.interactable = true;
+        Upgrade.interactable = true;
 
         foreach (var cost in Item.GetCraftCosts())
         {

@@ -12,6 +12,7 @@ public class CraftableItemSlot : EquipableItemSlot {
     }
 
     protected virtual void UpdateCraftButton() {
+        Craft.interactable = true;
         foreach (InventoryItemCraftCost cost in Item.GetCraftCosts()) {
             if (ProfileManager.GetCurrentProfile().GetInventoryItemCount(cost.Ingredient.GetItemType()) < cost.Count) {
                 Craft.interactable = false;
