@@ -95,6 +95,7 @@ public class MenuTests
     {
         using var game = NamedGame();
         game.Do("click MainMenu/ExitButton");
+        Assert.True(game.Active("MainMenu/ExitGameWindow") && !game.Active("MainMenu/PlayersWindow"));
         Assert.False(Host.QuitRequested);
         game.Do("click MainMenu/ExitGameWindow/YesButton");
         Assert.True(Host.QuitRequested);

@@ -16,6 +16,9 @@ public class MainMenu : MonoBehaviour
     private GameModeWindow GameModeWindow;
 
     [SerializeField]
+    private ExitGameWindow ExitGameWindow;
+
+    [SerializeField]
     private LocalizedText PlayerNameText;
 
     [SerializeField]
@@ -51,7 +54,7 @@ public class MainMenu : MonoBehaviour
     }
     public void OnExitClick()
     {
-        PlayersWindow.Show();
+        ExitGameWindow.Show();
     }
 
     public void OnPlayerClick()
