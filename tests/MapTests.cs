@@ -248,9 +248,10 @@ public class MapTests
 
         Profile.NewInBackpack = false;
         game.Do("wait 0.1");
+        Assert.False(game.Active("Map/BackpackButton/New"));
         Profile.NewInBackpack = true;
         game.Do("wait 0.1");
-        Assert.False(game.Active("Map/BackpackButton/New"));
+        Assert.True(game.Active("Map/BackpackButton/New"));
     }
 
     [Fact]

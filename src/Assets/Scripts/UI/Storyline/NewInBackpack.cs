@@ -2,8 +2,11 @@ using UnityEngine;
 
 public class NewInBackpack : MonoBehaviour
 {
+  [SerializeField]
+  private GameObject image;
+
   private void Update()
   {
-    gameObject.SetActive(ProfileManager.GetCurrentProfile().NewInBackpack);
+    image.SetActive(ProfileManager.GetCurrentProfile().NewInBackpack);
   }
 }
