@@ -6,6 +6,7 @@ using UnityEngine;
 public class AudioManager : ApplicationSingleton<AudioManager>
 {
     private Dictionary<AudioSource, float> VolumesBySounds;
+    private Dictionary<AudioSource, Coroutine> CoroutinesBySounds;
     private List<AudioSource> AudioSources;
     private AudioSource MusicAudioSource;
     private float MusicVolume;
@@ -17,6 +18,7 @@ public class AudioManager : ApplicationSingleton<AudioManager>
         ProfileMusicVolume = ProfileManager.GetCurrentProfile().MusicVolume;
         ProfileSoundVolume = ProfileManager.GetCurrentProfile().SoundVolume;
         VolumesBySounds = new Dictionary<AudioSource, float>();
+        CoroutinesBySounds = new Dictionary<AudioSource, Coroutine>();
         AudioSources = new List<AudioSource>();
     }
 
@@ -94,7 +96,7 @@ public class AudioManager : ApplicationSingleton<AudioManager>
         VolumesBySounds[source] = volume;
         source.volume = ProfileSoundVolume * volume;
         source.clip = sound;
-        StartCoroutine(SoundCoroutine(source, startDelay, loopDelay));
+        CoroutinesBySounds[source] = StartCoroutine(SoundCoroutine(source, startDelay, loopDelay));
         return source;
     }
 
@@ -103,6 +105,10 @@ public class AudioManager : ApplicationSingleton<AudioManager>
         if (source != null)
         {
             source.clip = null;
+            if (CoroutinesBySounds.ContainsKey(source))
+            {
+                StopCoroutine(CoroutinesBySounds[source]);
+            }
         }
     }
 
@@ -136,7 +142,7 @@ public class AudioManager : ApplicationSingleton<AudioManager>
             {
                 yield return new WaitForSeconds(loopDelay);
                 startDelay = 0;
-                StartCoroutine(SoundCoroutine(source, startDelay, loopDelay));
+                CoroutinesBySounds[source] = StartCoroutine(SoundCoroutine(source, startDelay, loopDelay));
             }
         }
         yield return null;
