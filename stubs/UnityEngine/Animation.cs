@@ -280,7 +280,11 @@ namespace UnityEngine
             return true;
         }
 
-        // An added clip's position curves ("localPosition.x", "m_AnchoredPosition.y", the same here) move the Transform.
+        // The position properties a curve binds to: a Transform's local position, a RectTransform's anchored position.
+        private static readonly string[] PositionBindings = { "/Transform.localPosition.", "/RectTransform.m_AnchoredPosition." };
+
+        // An added clip's position curves (Transform "localPosition.x", RectTransform "m_AnchoredPosition.y", the same here)
+        // move the Transform; a curve bound to a property its type lacks (a Transform's "m_AnchoredPosition.x") moves nothing.
         private void Update()
         {
             if (playing == null)
@@ -288,6 +292,8 @@ namespace UnityEngine
             float t = Time.time - playStart;
             foreach (KeyValuePair<string, AnimationCurve> curve in playing.curves)
             {
+                if (!PositionBindings.Any(b => curve.Key.Contains(b)))
+                    continue;
                 Vector3 p = transform.localPosition;
                 float v = curve.Value.Evaluate(t);
                 char axis = curve.Key[curve.Key.Length - 1];

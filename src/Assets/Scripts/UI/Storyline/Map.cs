@@ -126,12 +126,12 @@ public class Map : MonoBehaviour
       Keyframe[] kfX = new Keyframe[2];
       kfX[0] = new Keyframe(0, currentFlagPosition.x);
       kfX[1] = new Keyframe(.5f, newFlagPosition.x);
-      clip.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.x", new AnimationCurve(kfX));
+      clip.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.x", new AnimationCurve(kfX));
 
       Keyframe[] kfY = new Keyframe[2];
       kfY[0] = new Keyframe(0, currentFlagPosition.y);
       kfY[1] = new Keyframe(.5f, newFlagPosition.y);
-      clip.SetCurve(string.Empty, typeof(Transform), "m_AnchoredPosition.y", new AnimationCurve(kfY));
+      clip.SetCurve(string.Empty, typeof(RectTransform), "m_AnchoredPosition.y", new AnimationCurve(kfY));
 
       anim.AddClip(clip, clip.name);
       anim.Play(clip.name);
