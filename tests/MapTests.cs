@@ -130,6 +130,23 @@ public class MapTests
         Assert.True(game.Active("MapDialogs/Dialog46/Container"));
     }
 
+    [Fact]
+    public void ALaterBonusBallShowsOnceALevelAfterItIsUnlocked()
+    {
+        // The map's bonus ball placed at bonus level 6 (level 51), behind three levels after level 45.
+        string scenes = Directory.CreateTempSubdirectory("scenes").FullName;
+        File.WriteAllText(Path.Combine(scenes, "Map.json"), File.ReadAllText(Path.Combine(Game.Root, "example", "Scenes", "Map.json"))
+            .Replace("@Storyline/Level46", "@Storyline/Level51"));
+        using var game = new Game(Path.Combine(scenes, "Map.json"));
+        CompleteFirst(45);
+        Complete(60, false);
+        Complete(61, false);
+        Reopen(game);
+
+        Assert.True(game.Active("Map/Levels/Bonus01"));
+        Assert.False(game.Get<Button>("Map/Levels/Bonus01/Ball").interactable);
+    }
+
     [Theory]
     [InlineData(11, "Achievement1")]
     [InlineData(26, "Achievement2")]

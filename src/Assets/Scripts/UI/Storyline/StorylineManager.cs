@@ -290,7 +290,7 @@ public class StorylineManager : ApplicationSingleton<StorylineManager>
     {
       if(GetLevelResult(_LevelsCollection.LevelsOrder[i]).Unlocked)
       {
-        maxLevel++;
+        maxLevel = i;
       }
     }
 
