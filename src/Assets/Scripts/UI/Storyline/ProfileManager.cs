@@ -77,6 +77,10 @@ public class ProfileManager : ApplicationSingleton<ProfileManager>
     {
         CheckLoaded();
         _profiles.RemoveAt(_activeProfileIndex);
+        if (_profiles.Count == 0)
+        {
+            _profiles.Add(new PlayerProfile());
+        }
         ProfilesAreDirty = true;
         SetActiveProfileIndex(Math.Min(_activeProfileIndex, _profiles.Count - 1));
     }
