@@ -87,14 +87,17 @@ public class SceneSwitcher : ApplicationSingleton<SceneSwitcher>
                 yield return null;
             }
             async.allowSceneActivation = true;
-            if (AudioManager.Instance != null)
-            {
-                AudioManager.Instance.ClearAudio();
-            }
-            if (GameEventDispatcher.Instance != null)
-            {
-                GameEventDispatcher.Instance.ClearListeners();
-            }
+        }
+        if (AudioManager.Instance != null)
+        {
+            AudioManager.Instance.ClearAudio();
+        }
+        if (GameEventDispatcher.Instance != null)
+        {
+            GameEventDispatcher.Instance.ClearListeners();
+        }
+        if (progressbar != null)
+        {
             while (progressbar.fillAmount < 1.0f)
             {
                 progressbar.fillAmount += 0.05f;
