@@ -48,6 +48,13 @@ public class BackpackAchievements : MonoBehaviour {
         }
     }
 
+    public void OnDisable() {
+        if (GameEventDispatcher.Instance != null) {
+            GameEventDispatcher.Instance.RemoveEventListener(GameEventType.InventoryItemCraft, OnItemCraft);
+            GameEventDispatcher.Instance.RemoveEventListener(GameEventType.InventoryItemUpgrade, OnItemUpgrade);
+        }
+    }
+
     IEnumerator DelayRune() {
         yield return new WaitForSeconds(1f);
         foreach (EquipableItemSlot eis in girlSlots) {
@@ -60,7 +67,7 @@ public class BackpackAchievements : MonoBehaviour {
         if (AchievementsPopup.Instance != null) {
             AchievementsPopup.Instance.Show(runeMaster);
         }
-
+        SceneSingleton<ProfileManager>.Instance.Save();
     }
 
     private void OnItemCraft(GameEvent gameEvent = null) {
