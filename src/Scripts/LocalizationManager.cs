@@ -72,6 +72,7 @@ public class LocalizationManager : ApplicationSingleton<LocalizationManager>
                 yield return localFile;
                 var texture2D = new Texture2D(1, 1, TextureFormat.ARGB32, false);
                 localFile.LoadImageIntoTexture(texture2D);
+                localFile.Dispose();
                 Sprite sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), Vector2.zero);
                 if (!CurrentLocale.Images.ContainsKey(imageName))
                 {

@@ -3,9 +3,9 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, System.IDisposable
     {
-        private readonly byte[] bytes;
+        private byte[] bytes;
 
         public WWW(string url)
         {
@@ -17,6 +17,12 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => false;
+
+        // Unity frees the download's native buffers; here the read bytes are let go.
+        public void Dispose()
+        {
+            bytes = null;
+        }
 
         public void LoadImageIntoTexture(Texture2D texture)
         {

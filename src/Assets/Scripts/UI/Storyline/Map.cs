@@ -39,7 +39,10 @@ public class Map : MonoBehaviour
 
   public void OnDestroy()
   {
-    _Instance = null;
+    if(_Instance == this)
+    {
+      _Instance = null;
+    }
   }
 
   public void OnPlay()

@@ -18,6 +18,7 @@ namespace Achievs {
 
         public void Show(int index=0) {
             _currSpriteIndex = index;
+            if (gameObject.activeInHierarchy) UpdateInfo(_currSpriteIndex);
             gameObject.SetActive(true);
         }
 

@@ -99,7 +99,7 @@ public class MapDialogManager : DialogManager
 	{
 		if (gameEvent != null && SceneSingleton<StorylineManager>.Instance.GetCurrentLevel().BonusLevel)
 		{
-			MapLevelDialogs[SceneSingleton<StorylineManager>.Instance.GetCurrentLevel().LevelId - 1].Show ();
+			MapLevelDialogs[SceneSingleton<StorylineManager>.Instance.GetCurrentLevel().LevelId - 1 - offset].Show ();
 		}
 	}
 
