@@ -222,13 +222,20 @@ public class BonusTests
         Assert.False(Inventory("WaterRune").IsActive());
     }
 
-    // Completing the level uses up one of each consumable of the level's item bonuses that the player has.
+    // Completing the level uses up one of each consumable of the level's item bonuses that the player has
+    // equipped (the backpack equips a consumable with no slot) or used on the level.
     [Theory]
-    [InlineData("\"PotionSpeed\":2", 1)]
-    [InlineData("", 0)]
-    public void CompletingTheLevelUsesUpTheConsumablesThePlayerHas(string counts, int left)
+    [InlineData("\"PotionSpeed\":2", "", false, 2)]
+    [InlineData("\"PotionSpeed\":2", "\"PotionSpeed\":\"\"", false, 1)]
+    [InlineData("\"PotionSpeed\":2", "", true, 1)]
+    [InlineData("", "", false, 0)]
+    public void CompletingTheLevelUsesUpTheConsumablesThePlayerHas(string counts, string equipped, bool use, int left)
     {
-        using var game = Level(Player(counts));
+        using var game = Level(Player(counts, "", equipped));
+        if (use)
+        {
+            game.Do("click " + Panel + "SpeedPotion");
+        }
         OpenChest(game);
         game.Do("click " + Panel + "Growth", "click " + Panel + "AutoDrop", "click " + Panel + "Ripe", "wait 10");
         Assert.True(global::Level.Instance.IsComplete());

@@ -386,4 +386,17 @@ public class LevelTests
         game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "mouse 0 5", "wait 5.2", "mouse 6 1", "wait 0.1");
         Assert.Equal(new[] { "Tree", "+3", "+2" }, Host.Find("LevelUI(Clone)/LevelObjectTooltip").GetComponentsInChildren<Text>().Select(t => t.text));
     }
+
+    // A second Level destroys itself and leaves the running level, its instance and its pause alone.
+    [Fact]
+    public void ASecondLevelLeavesTheRunningOneAlone()
+    {
+        using var game = new Game("Level01");
+        game.Do("wait 1", "click LevelUI(Clone)/PauseButton");
+        new GameObject("Level2").AddComponent<Level>();
+        game.Do("wait 0.1");
+        Assert.Equal((Host.Find("Level").GetComponent<Level>(), 0f), (Level.Instance, Time.timeScale));
+        game.Do("click LevelUI(Clone)/PauseWindow/ResumeButton", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 0.1");
+        Assert.Equal("Running", State("Worker"));
+    }
 }

@@ -100,7 +100,7 @@ public class PlayerProfile
 
     public void ConsumeInventoryItem(string itemType, int count)
     {
-        // Level uses up every consumable its bonuses name at the end, owned or not: a count never goes below none.
+        // Level uses up every equipped or used consumable its bonuses name at the end, owned or not: a count never goes below none.
         InventoryCounts[itemType] = Math.Max(0, GetInventoryItemCount(itemType) - count);
     }
 

@@ -60,6 +60,7 @@ public class Level : MonoBehaviour {
 	private float _CurrentLevelTime;
 	private TaskManager _TaskManager;
 	private List<LevelBonus> _ActiveBonuses;
+	private HashSet<LevelBonus> _UsedBonuses;
 	private bool _Started;
 	private bool _Paused;
 	private List<LevelGoal> _Goals;
@@ -158,6 +159,10 @@ public class Level : MonoBehaviour {
 
 	public void OnDestroy ()
 	{
+		if (_Instance != this)
+		{
+			return;
+		}
 	    if (SceneSingleton<GameEventDispatcher>.Instance != null)
 	    {
 	        SceneSingleton<GameEventDispatcher>.Instance.RemoveEventListener(GameEventType.LevelTaskStarted, LevelTaskStarted);
@@ -438,8 +443,11 @@ public class Level : MonoBehaviour {
 		_LevelUI.StatisticsWindow.Show (gold, goldForTimeNum, scoresFromResources, _CurrentLevelTime, goldForTime);
 
 
+		if (InventoryBonuses == null) {
+			return;
+		}
 		foreach (var levelBonus in InventoryBonuses.Bonuses) {
-			if (levelBonus.GetInventoryItem ().IsConsumable ()) {
+			if (levelBonus.GetInventoryItem ().IsConsumable () && (ProfileManager.GetCurrentProfile ().IsItemEquipped (levelBonus.GetInventoryItem ().GetItemType ()) || _UsedBonuses.Contains (levelBonus))) {
 				ProfileManager.GetCurrentProfile ().ConsumeInventoryItem (levelBonus.GetInventoryItem ().GetItemType (), 1);
 			}
 		}
@@ -478,6 +486,7 @@ public class Level : MonoBehaviour {
 	public void ActivateBonus (LevelBonus bonus)
 	{
 		_ActiveBonuses.Add (bonus);
+		_UsedBonuses.Add (bonus);
 	    if (SceneSingleton<GameEventDispatcher>.Instance != null)
 	    {
 	        SceneSingleton<GameEventDispatcher>.Instance.DispatchEvent(new GameEvent(GameEventType.BonusActivated, bonus));
@@ -646,6 +655,7 @@ public class Level : MonoBehaviour {
 		_OnLevelMouseHandlerByCollider = new Dictionary<Collider2D, IOnLevelMouseHandler> ();
 		_Road = gameObject.GetComponent<Road> ();
 		_ActiveBonuses = new List<LevelBonus> ();
+		_UsedBonuses = new HashSet<LevelBonus> ();
 		_Goals = new List<LevelGoal> (gameObject.GetComponents<LevelGoal> ());
 		_gatheredInventoryItems = new List<InventoryItem> ();
 
