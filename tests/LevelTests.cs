@@ -399,4 +399,17 @@ public class LevelTests
         game.Do("click LevelUI(Clone)/PauseWindow/ResumeButton", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 0.1");
         Assert.Equal("Running", State("Worker"));
     }
+
+    // While the one cloud signals a tree, another tree's cloud task shows no tooltip: not a missing one, not the last one.
+    [Fact]
+    public void ACloudTaskShowsNoTooltipWhileTheCloudIsBusy()
+    {
+        using var game = new Game("Level01");
+        Object.Instantiate(Host.Find("Tree")).transform.position = new Vector3(0, 5, 0);
+        game.Do("wait 1", "mouse 6 1", "wait 0.1", "mouse 0 5 click", "wait 0.1", "hover " + Menu + "#2");
+        Assert.DoesNotContain("Exception", game.Output.ToString());
+        game.Do("leave " + Menu + "#2", "hover " + Menu, "leave " + Menu, "hover " + Menu + "#2");
+        Assert.False(game.Active("LevelUI(Clone)/LevelObjectTooltip"));
+        Assert.Equal(new[] { "+6" }, Host.Find("LevelUI(Clone)/Cloud/Container/MainCloud/Costs").GetComponentsInChildren<Text>().Select(t => t.text));
+    }
 }

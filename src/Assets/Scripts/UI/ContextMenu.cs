@@ -149,6 +149,7 @@ public class ContextMenu : MonoBehaviour
             case TooltipType.CloudTooltip:
                 if (CloudShowedFor(levelObject))
                     return;
+                ActiveTooltip = null;
                 foreach (var cloudTooltip in CloudTooltips)
                 {
                     if (cloudTooltip.CurrentLevelObject == null)
@@ -158,6 +159,8 @@ public class ContextMenu : MonoBehaviour
                         break;
                     }
                 }
+                if (ActiveTooltip == null)
+                    return;
                 break;
         }
 

@@ -6,6 +6,7 @@ public class CloudTooltip : TooltipLevelObject
     [SerializeField] Animator CloudAnimator;
     [SerializeField] private AudioData signalSound;
     private bool isSignal;
+    private Coroutine hideCoroutine;
     public LevelObject CurrentLevelObject;
 
     public void ShowSignal()
@@ -16,13 +17,17 @@ public class CloudTooltip : TooltipLevelObject
             SceneSingleton<AudioManager>.Instance.PlaySound(signalSound);
         }
         isSignal = true;
-        StartCoroutine(HideCoroutine());
+        hideCoroutine = StartCoroutine(HideCoroutine());
     }
 
     public override void Show()
     {
         base.Show();
         isSignal = false;
+        if (hideCoroutine != null)
+        {
+            StopCoroutine(hideCoroutine);
+        }
         CloudAnimator.Play(1809480452, 0);
     }
 
