@@ -412,4 +412,23 @@ public class LevelTests
         Assert.False(game.Active("LevelUI(Clone)/LevelObjectTooltip"));
         Assert.Equal(new[] { "+6" }, Host.Find("LevelUI(Clone)/Cloud/Container/MainCloud/Costs").GetComponentsInChildren<Text>().Select(t => t.text));
     }
+
+    // A drop finite over all plays loses what earlier plays gathered once, not again at each production.
+    [Fact]
+    public void AFiniteAtAllDropCountsEarlierPlaysOnce()
+    {
+        using var game = new Game("Level01");
+        RaiseGoal();
+        ProfileManager.GetCurrentProfile().AddDropGathered(1, "Wood", 1);
+        var drop = new DropToProduce { DropPrefab = Resources.Load<GameObject>("Wood"), CountType = DropCountType.FiniteAtAll, TotalCount = 6 };
+        typeof(DropToProduce).GetField("DropCount", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(drop, 2);
+        var producing = Host.Find("Tree").GetComponent<StateProducingDrops>();
+        producing.SetDropsToProduce(new List<DropToProduce> { drop });
+        producing.SetProducingType(DropsType.Consistently);
+        game.Do("wait 1", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 7.5", "mouse 6 0", "wait 0.5");
+        Assert.Equal(3, drop.TotalCount);
+        Level.Instance.ModifyResourceCount("Food", 2);
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 7.5");
+        Assert.Equal(1, drop.TotalCount);
+    }
 }

@@ -22,6 +22,8 @@ public class StateProducingDrops : StateWithDrops
     private Coroutine _generateCoroutine;
     private HashSet<ShowHiddenDropsBonus> _activeBonuses;
     private HashSet<DropsSpeedUpBonus> _activeBonuses2;
+    // The drop whose count gathered in earlier plays is taken off already.
+    private DropToProduce _gatheredTakenOff;
 
     // Ссылка на компонент отсчета.
     private LevelObjectTimer Timer;
@@ -113,7 +115,8 @@ public class StateProducingDrops : StateWithDrops
                 DropToProduce drop = DropsToProduce[0];
                 if (drop.CountType == DropCountType.FiniteAtAll)
                 {
-                    drop.TotalCount -= ProfileManager.GetCurrentProfile().GetDropGathered(DropsID, drop.Name);
+                    drop.TotalCount -= drop != _gatheredTakenOff ? ProfileManager.GetCurrentProfile().GetDropGathered(DropsID, drop.Name) : 0;
+                    _gatheredTakenOff = drop;
                     if (DropsToProduce[0].TotalCount <= 0)
                     {
                         DropsToProduce.RemoveAt(0);
