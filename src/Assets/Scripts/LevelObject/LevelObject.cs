@@ -39,7 +39,11 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
     public Type CurrentStateType
     {
         get { return CurrentState != null ? CurrentState.GetType() : null; }
-        set { SetState(gameObject.GetComponent(value) as LevelObjectState); }
+        set
+        {
+            LevelObjectState state = gameObject.GetComponent(value) as LevelObjectState;
+            SetState(_RemovedStates.Contains(state) ? null : state);
+        }
     }
 
     // The state enabled in the scene or prefab is the first current state.

@@ -130,6 +130,10 @@ public class TaskWorker : MonoBehaviour, IResource
 
 	public void OnRunningComplete()
 	{
+		if (_CurrentTask == null)
+		{
+			return;
+		}
 		LevelObject.CurrentStateName = CurrentTask.GetWorkerState(this);
 		if (_CurrentTask != null && _CurrentTask.LevelObject != null && _CurrentTask.LevelObject.CurrentState != null 
 		    && _CurrentTask.LevelObject.CurrentState is StateWaitingForWorkers)

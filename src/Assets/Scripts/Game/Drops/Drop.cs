@@ -37,7 +37,7 @@ public class Drop : MonoBehaviour, IOnLevelMouseHandler
         Level.Instance.GetActiveBonuses<AutoDropBonus>(ref _autoDropBonuses);
         if (_autoDropBonuses.Count > 0)
         {
-            StartCoroutine(AutoBonusTimeout());
+            AutoCoroutine = StartCoroutine(AutoBonusTimeout());
         }
         else
         {
