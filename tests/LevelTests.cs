@@ -386,4 +386,49 @@ public class LevelTests
         game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "mouse 0 5", "wait 5.2", "mouse 6 1", "wait 0.1");
         Assert.Equal(new[] { "Tree", "+3", "+2" }, Host.Find("LevelUI(Clone)/LevelObjectTooltip").GetComponentsInChildren<Text>().Select(t => t.text));
     }
+
+    // A second Level destroys itself and leaves the running level, its instance and its pause alone.
+    [Fact]
+    public void ASecondLevelLeavesTheRunningOneAlone()
+    {
+        using var game = new Game("Level01");
+        game.Do("wait 1", "click LevelUI(Clone)/PauseButton");
+        new GameObject("Level2").AddComponent<Level>();
+        game.Do("wait 0.1");
+        Assert.Equal((Host.Find("Level").GetComponent<Level>(), 0f), (Level.Instance, Time.timeScale));
+        game.Do("click LevelUI(Clone)/PauseWindow/ResumeButton", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 0.1");
+        Assert.Equal("Running", State("Worker"));
+    }
+
+    // While the one cloud signals a tree, another tree's cloud task shows no tooltip: not a missing one, not the last one.
+    [Fact]
+    public void ACloudTaskShowsNoTooltipWhileTheCloudIsBusy()
+    {
+        using var game = new Game("Level01");
+        Object.Instantiate(Host.Find("Tree")).transform.position = new Vector3(0, 5, 0);
+        game.Do("wait 1", "mouse 6 1", "wait 0.1", "mouse 0 5 click", "wait 0.1", "hover " + Menu + "#2");
+        Assert.DoesNotContain("Exception", game.Output.ToString());
+        game.Do("leave " + Menu + "#2", "hover " + Menu, "leave " + Menu, "hover " + Menu + "#2");
+        Assert.False(game.Active("LevelUI(Clone)/LevelObjectTooltip"));
+        Assert.Equal(new[] { "+6" }, Host.Find("LevelUI(Clone)/Cloud/Container/MainCloud/Costs").GetComponentsInChildren<Text>().Select(t => t.text));
+    }
+
+    // A drop finite over all plays loses what earlier plays gathered once, not again at each production.
+    [Fact]
+    public void AFiniteAtAllDropCountsEarlierPlaysOnce()
+    {
+        using var game = new Game("Level01");
+        RaiseGoal();
+        ProfileManager.GetCurrentProfile().AddDropGathered(1, "Wood", 1);
+        var drop = new DropToProduce { DropPrefab = Resources.Load<GameObject>("Wood"), CountType = DropCountType.FiniteAtAll, TotalCount = 6 };
+        typeof(DropToProduce).GetField("DropCount", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(drop, 2);
+        var producing = Host.Find("Tree").GetComponent<StateProducingDrops>();
+        producing.SetDropsToProduce(new List<DropToProduce> { drop });
+        producing.SetProducingType(DropsType.Consistently);
+        game.Do("wait 1", "mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 7.5", "mouse 6 0", "wait 0.5");
+        Assert.Equal(3, drop.TotalCount);
+        Level.Instance.ModifyResourceCount("Food", 2);
+        game.Do("mouse 6 1 click", "wait 0.1", "click " + Menu, "wait 7.5");
+        Assert.Equal(1, drop.TotalCount);
+    }
 }
