@@ -234,4 +234,22 @@ public class BonusTests
         Assert.True(global::Level.Instance.IsComplete());
         Assert.Equal(left, ProfileManager.GetCurrentProfile().GetInventoryItemCount("PotionSpeed"));
     }
+
+    // A transition bonus with a negative wait moves the affected objects once more when it ends, and then is off.
+    [Fact]
+    public void ATransitionBonusWithANegativeWaitEndsAfterMovingTheObjects()
+    {
+        using var game = Level(Player(""));
+        OpenChest(game);
+        LevelBonus ripe = Dropped("Ripe");
+        System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        typeof(LevelObjectStateTransitionBonus).GetField("TimeToWaitBetweenTransitions", flags).SetValue(ripe, -1f);
+        var transition = ((System.Collections.Generic.List<PossibleStatesTransitionDescription>)typeof(LevelObjectStateTransitionBonus)
+            .GetField("PossibleTransitions", flags).GetValue(ripe))[0];
+        typeof(PossibleStatesTransitionDescription).GetField("_MinimumNotAffectedCount", flags).SetValue(transition, 1f);
+        game.Do("click " + Panel + "Ripe", "wait 0.1");
+        Assert.Equal(("Idle", true), (State("Tree"), ripe.IsActive()));
+        game.Do("wait 10");
+        Assert.Equal(("Producing", false), (State("Tree"), ripe.IsActive()));
+    }
 }

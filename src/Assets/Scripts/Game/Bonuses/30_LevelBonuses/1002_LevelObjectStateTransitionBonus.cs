@@ -67,7 +67,7 @@ public class LevelObjectStateTransitionBonus : LevelBonus
                         if (transitionDescription.IsLevelObjectAffected(lo))
                         {
                             lo.CurrentStateName = transitionDescription.TargetState;
-                            return;
+                            break;
                         }
                     }
                 }
