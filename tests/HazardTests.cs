@@ -262,4 +262,21 @@ public class HazardTests
         game.Do("wait 1.1");
         Assert.False(Shown(game, "TowerHint"));
     }
+
+    // Each spawn point in turn is blocked while the robber waits to come in: he comes in at the other.
+    [Theory]
+    [InlineData(-3f, 9f)]
+    [InlineData(9f, -3f)]
+    public void ARobberComesInWhereTheRoadIsStillOpenWhenTheSpawnWaitEnds(float blocked, float open)
+    {
+        using var game = new Game("Level03");
+        game.Do("wait 1", "mouse 0 0 click", "wait 3");
+        Host.Find("LevelObjects/Rock").SetActive(false);
+        game.Do("mouse 0 0 click", "wait 1");
+        var block = new GameObject("Log");
+        block.transform.position = new Vector3(blocked, 0, 0);
+        block.AddComponent<LevelObjectPathBlocker>();
+        game.Do("wait 2.1");
+        Assert.True(Vector3.Distance(new Vector3(open, 0, 0), Host.Find(Robber).transform.position) < 0.5f);
+    }
 }

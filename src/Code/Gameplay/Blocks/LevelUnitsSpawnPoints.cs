@@ -187,7 +187,6 @@ public class LevelUnitsSpawnPoints : TriggeredBehaviour
         {
             if (_AvailableSpawnWaypoints.Count > 0 && _SpawnedUnits.Count < _MaximumUnitsCountAtSameTime && _SpawnedUnitsCount < _TotalUnitsCount)
             {
-                Waypoint spawnWaypoint = _AvailableSpawnWaypoints[UnityEngine.Random.Range(0, _AvailableSpawnWaypoints.Count)];
                 float respawnTime = _TimeBetweenSpawn;
                 
                 //Here we calc  bonuses that effect Respawn time if any here
@@ -208,6 +207,7 @@ public class LevelUnitsSpawnPoints : TriggeredBehaviour
                     continue;
                 }
 
+                Waypoint spawnWaypoint = _AvailableSpawnWaypoints[UnityEngine.Random.Range(0, _AvailableSpawnWaypoints.Count)];
                 GameObject unit = SceneSingleton<PrefabsCache>.Instance.GetCachedInstanceForPrefab(_PossibleUnitsPrefabs[UnityEngine.Random.Range(0, _PossibleUnitsPrefabs.Count)], null);
                 unit.transform.SetParent(_Container.transform, false);
                 unit.transform.position = spawnWaypoint.transform.position;
