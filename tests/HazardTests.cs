@@ -279,4 +279,22 @@ public class HazardTests
         game.Do("wait 2.1");
         Assert.True(Vector3.Distance(new Vector3(open, 0, 0), Host.Find(Robber).transform.position) < 0.5f);
     }
+
+    // With every waypoint blocked a robber at the road's start has nowhere to roam: he stays, and the game runs on.
+    [Fact]
+    public void ARobberWithTheWholeRoadBlockedStaysWhereHeIs()
+    {
+        using var game = new Game("Level03");
+        game.Do("wait 1");
+        foreach (Waypoint waypoint in Level.Instance.Road.AllWaypoints)
+        {
+            var block = new GameObject("Log");
+            block.transform.position = waypoint.transform.position;
+            block.AddComponent<LevelObjectPathBlocker>();
+        }
+        var robber = Object.Instantiate(Host.Find("Templates/Gangster"));
+        robber.transform.SetParent(Host.Find("LevelObjects").transform, false);
+        Assert.True(System.Threading.Tasks.Task.Run(() => game.Do("wait 1")).Wait(10000));
+        Assert.Equal(("Seeking", Vector3.zero), (robber.GetComponent<LevelObject>().CurrentStateName, robber.transform.position));
+    }
 }

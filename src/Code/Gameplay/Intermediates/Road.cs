@@ -118,7 +118,7 @@ public class Road : MonoBehaviour
     public void GetRandomPath(WaypointParameters startPosition, LevelObject restrictWayTo, ref Stack<WaypointParameters> pathToFill)
     {
         Waypoint currentWaypoint = null;
-        while (currentWaypoint == null || IsWaypointBlocked(currentWaypoint))
+        while (currentWaypoint == null || (IsWaypointBlocked(currentWaypoint) && AllWaypoints.Exists(waypoint => !IsWaypointBlocked(waypoint))))
         {
             currentWaypoint = AllWaypoints[Random.Range(0, AllWaypoints.Count)];
         }
