@@ -153,7 +153,8 @@ public class LevelUnitsSpawnPoints : TriggeredBehaviour
             }
             else
             {
-                if(!_AvailableSpawnWaypoints.Contains(waypoint) && Level.Instance.Road.HasPathFromStart(waypoint.GetParameters(), true, IgnoreObstacles))
+                if(!_AvailableSpawnWaypoints.Contains(waypoint) && Level.Instance.Road.HasPathFromStart(waypoint.GetParameters(), true, IgnoreObstacles)
+                    && !Level.Instance.Road.HasBlockerNear(waypoint.GetParameters()))
                 {
                     _AvailableSpawnWaypoints.Add(waypoint);
                 }
