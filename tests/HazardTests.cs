@@ -282,7 +282,7 @@ public class HazardTests
 
     // With every waypoint blocked a robber at the road's start has nowhere to roam: he stays, and the game runs on.
     [Fact]
-    public void ARobberWithTheWholeRoadBlockedStaysWhereHeIs()
+    public async System.Threading.Tasks.Task ARobberWithTheWholeRoadBlockedStaysWhereHeIs()
     {
         using var game = new Game("Level03");
         game.Do("wait 1");
@@ -294,7 +294,7 @@ public class HazardTests
         }
         var robber = Object.Instantiate(Host.Find("Templates/Gangster"));
         robber.transform.SetParent(Host.Find("LevelObjects").transform, false);
-        Assert.True(System.Threading.Tasks.Task.Run(() => game.Do("wait 1")).Wait(10000));
+        await System.Threading.Tasks.Task.Run(() => game.Do("wait 1")).WaitAsync(System.TimeSpan.FromSeconds(10));
         Assert.Equal(("Seeking", Vector3.zero), (robber.GetComponent<LevelObject>().CurrentStateName, robber.transform.position));
     }
 }
