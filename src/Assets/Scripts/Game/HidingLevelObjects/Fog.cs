@@ -67,6 +67,12 @@ public class Fog : HidingLevelObjects
         ShowObjects(false);
     }
 
+    public void OnDestroy()
+    {
+        Destroy(MaskTexture);
+        Destroy(_material);
+    }
+
     public void AddLight(HidingArea lightSource)
     {
         _Areas.Add(lightSource);
@@ -105,18 +111,18 @@ public class Fog : HidingLevelObjects
                 Rect rect = area.GetRect();
                 rect.x += 13;
                 rect.y += 7;
-                for (int y = Mathf.RoundToInt(rect.yMin); y < rect.yMax; y++)
+                for (int y = Mathf.Clamp(Mathf.RoundToInt(rect.yMin), 0, 15); y < Mathf.Clamp(rect.yMax, 0, 15); y++)
                 {
                     int yQ = Mathf.Clamp(y, 0, 14);
                     float dy = yQ - rect.center.y;
-                    for (int x = Mathf.RoundToInt(rect.xMin); x < rect.xMax; x++)
+                    for (int x = Mathf.Clamp(Mathf.RoundToInt(rect.xMin), 0, 27); x < Mathf.Clamp(rect.xMax, 0, 27); x++)
                     {
                         int xQ = Mathf.Clamp(x, 0, 26);
                         float dx = xQ - rect.center.x;
                         float distance = Mathf.Sqrt(dx*dx + dy*dy);
                         if (distance < area.CurrentRadius)
                         {
-                            float alpha = distance > area.CurrentRadius * area.LightBorder ? ( distance - area.CurrentRadius * area.LightBorder) / (area.CurrentRadius * area.LightBorder) : 0;
+                            float alpha = distance > area.CurrentRadius * area.LightBorder ? ( distance - area.CurrentRadius * area.LightBorder) / (area.CurrentRadius * (1 - area.LightBorder)) : 0;
                             colors[xQ + 27 * yQ] = Color.Lerp(Color.black, colors[xQ + 27 * yQ], alpha);
                         }
                     }
