@@ -123,7 +123,11 @@ public class DialogManager : SceneSingleton<DialogManager>
 	{
 		Tutorial tutorial = message as Tutorial;
 		if (tutorial != null && !Level.Instance.Started && !tutorial.ShowBeforeStart) {
-			firstLevelTutor = tutorial;
+			if (firstLevelTutor != null) {
+				_levelMessagesQueue.Enqueue (tutorial);
+			} else {
+				firstLevelTutor = tutorial;
+			}
 		} else {
 			_activeMessage = message;
 			_activeMessage.Show ();
