@@ -164,7 +164,7 @@ public class BonusTests
         game.Do("click " + Panel + "WaterRune", "wait 1.2");
         Assert.Equal((28, "Waiting"), (Food(), State("Tree")));
         Dropped("AutoDrop").EnableBonus();
-        game.Do("wait 11");
+        game.Do("wait 12");
         Assert.Equal(3, global::Level.Instance.GetResourceCount("Wood"));
         Assert.Equal((18, "Working"), (Food(), State("Tree")));
     }

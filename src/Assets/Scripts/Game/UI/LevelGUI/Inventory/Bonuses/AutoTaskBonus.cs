@@ -82,7 +82,7 @@ public class AutoTaskBonus : ModificatorBonus
 
 		WaitForSeconds wait = new WaitForSeconds(TimeDelay);
 
-		while (IsActive())
+		while (IsActive() && CurrentLevelObjectsStateName == targetLevelObject.CurrentStateName)
 		{
 			yield return wait;
 
