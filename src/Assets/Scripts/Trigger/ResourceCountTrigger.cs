@@ -11,6 +11,12 @@ public class ResourceCountTrigger : Trigger
         StartListening(GameEventType.ResourceValueChanged);
     }
 
+    public override void StopListening()
+    {
+        base.StopListening();
+        StopListening(GameEventType.ResourceValueChanged);
+    }
+
     protected override void OnEvent(GameEvent gameEvent)
     {
         if (Level.Instance.GetResourceCount(ResourcePrefab) < NeededTotalCount)
