@@ -53,7 +53,7 @@ public class LevelMessageClose: TriggeredBehaviour
 		SceneSingleton<DialogManager>.Instance.HideDialog(_levelMessage);
 
 		if (CloseCoroutine != null) {
-			StopCoroutine (CloseCoroutine);
+			_levelMessage.StopCoroutine (CloseCoroutine);
 		}
 		CloseCoroutine = null;
 	}
