@@ -262,4 +262,39 @@ public class HazardTests
         game.Do("wait 1.1");
         Assert.False(Shown(game, "TowerHint"));
     }
+
+    // Each spawn point in turn is blocked while the robber waits to come in: he comes in at the other.
+    [Theory]
+    [InlineData(-3f, 9f)]
+    [InlineData(9f, -3f)]
+    public void ARobberComesInWhereTheRoadIsStillOpenWhenTheSpawnWaitEnds(float blocked, float open)
+    {
+        using var game = new Game("Level03");
+        game.Do("wait 1", "mouse 0 0 click", "wait 3");
+        Host.Find("LevelObjects/Rock").SetActive(false);
+        game.Do("mouse 0 0 click", "wait 1");
+        var block = new GameObject("Log");
+        block.transform.position = new Vector3(blocked, 0, 0);
+        block.AddComponent<LevelObjectPathBlocker>();
+        game.Do("wait 2.1");
+        Assert.True(Vector3.Distance(new Vector3(open, 0, 0), Host.Find(Robber).transform.position) < 0.5f);
+    }
+
+    // With every waypoint blocked a robber at the road's start has nowhere to roam: he stays, and the game runs on.
+    [Fact]
+    public async System.Threading.Tasks.Task ARobberWithTheWholeRoadBlockedStaysWhereHeIs()
+    {
+        using var game = new Game("Level03");
+        game.Do("wait 1");
+        foreach (Waypoint waypoint in Level.Instance.Road.AllWaypoints)
+        {
+            var block = new GameObject("Log");
+            block.transform.position = waypoint.transform.position;
+            block.AddComponent<LevelObjectPathBlocker>();
+        }
+        var robber = Object.Instantiate(Host.Find("Templates/Gangster"));
+        robber.transform.SetParent(Host.Find("LevelObjects").transform, false);
+        await System.Threading.Tasks.Task.Run(() => game.Do("wait 1")).WaitAsync(System.TimeSpan.FromSeconds(10));
+        Assert.Equal(("Seeking", Vector3.zero), (robber.GetComponent<LevelObject>().CurrentStateName, robber.transform.position));
+    }
 }
