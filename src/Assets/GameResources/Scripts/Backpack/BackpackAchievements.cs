@@ -37,8 +37,6 @@ public class BackpackAchievements : MonoBehaviour {
         allStarsResult = ProfileManager.GetCurrentProfile().GetAchievementResult(allStars.name);
         runeMasterResult = ProfileManager.GetCurrentProfile().GetAchievementResult(runeMaster.name);
 
-        SceneSingleton<GameEventDispatcher>.Instance.RemoveEventListener(GameEventType.InventoryItemCraft, OnItemCraft);
-        SceneSingleton<GameEventDispatcher>.Instance.RemoveEventListener(GameEventType.InventoryItemUpgrade, OnItemUpgrade);
         SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.InventoryItemCraft, OnItemCraft);
         SceneSingleton<GameEventDispatcher>.Instance.AddEventListener(GameEventType.InventoryItemUpgrade, OnItemUpgrade);
 
