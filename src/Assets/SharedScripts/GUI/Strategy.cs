@@ -27,7 +27,7 @@ public class Strategy : MonoBehaviour
     void Start ()
 	{
         Transform temp = _levelsList.GetChild(0);
-	    int curentindex = 0;
+	    int currentIndex = 0;
         for (int i = 0; i < SceneSingleton<StorylineManager>.Instance._LevelsCollection.LevelsOrder.Count; i++)
         {
             temp.gameObject.name = "Level_" + i;
@@ -49,10 +49,10 @@ public class Strategy : MonoBehaviour
             }
             if (SceneSingleton<StorylineManager>.Instance.GetCurrentLevel() == level)
             {
-                curentindex = i;
+                currentIndex = i;
             }
         }
-        SelectLevel(curentindex + 1);
+        SelectLevel(currentIndex + 1);
     }
 
     void OnEnable()
