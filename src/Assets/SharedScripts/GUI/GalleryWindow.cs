@@ -51,8 +51,8 @@ public class GalleryWindow : MonoBehaviour
         }
 
         ImageView.sprite = Images[index];
-        var allindex = index + 1;
-        var key = baseKey + (allindex < 10 ? "0" + allindex : allindex.ToString());
+        var pictureNumber = index + 1;
+        var key = baseKey + (pictureNumber < 10 ? "0" + pictureNumber : pictureNumber.ToString());
         TextView.SetKey(key);
     }
 }
