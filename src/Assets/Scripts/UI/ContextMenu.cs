@@ -243,13 +243,13 @@ public class ContextMenu : MonoBehaviour
         canvasVector.x = rootCanvasRect.rect.width * rootCanvasRect.transform.localScale.x * 100;
         canvasVector.y = rootCanvasRect.rect.height * rootCanvasRect.transform.localScale.y * 100;
 
-        var distToHorisontalConer = canvasVector.x / 2 - Mathf.Abs(menuRect.anchoredPosition.x) - menuRect.rect.width / 2 - 70;
-        var distToVerticalConer = canvasVector.y / 2 - Mathf.Abs(menuRect.anchoredPosition.y) - menuRect.rect.height / 2 - 70;
+        var distToHorizontalCorner = canvasVector.x / 2 - Mathf.Abs(menuRect.anchoredPosition.x) - menuRect.rect.width / 2 - 70;
+        var distToVerticalCorner = canvasVector.y / 2 - Mathf.Abs(menuRect.anchoredPosition.y) - menuRect.rect.height / 2 - 70;
 
-        if (distToHorisontalConer >= 0 && distToVerticalConer >= 0)
+        if (distToHorizontalCorner >= 0 && distToVerticalCorner >= 0)
             return 0;
 
-        if (Mathf.Abs(distToHorisontalConer) >= Mathf.Abs(distToVerticalConer))
+        if (Mathf.Abs(distToHorizontalCorner) >= Mathf.Abs(distToVerticalCorner))
         {
             if (menuRect.anchoredPosition.y > 0)
                 return -180;
