@@ -10,6 +10,6 @@ public class BonusLevelsButton : SceneSwitchingButton
         if(SceneSingleton<StorylineManager>.Instance.GetMaxAvailableLevelNumber()<=45)
             UnavailableWindow.Show();
         else
-            SceneSingleton<SceneSwitcher>.Instance.SwitchTo(IsSpecialScene ? (string)NextScene : SceneSingleton<SceneSwitcher>.Instance.LastSceneName, false);
+            SceneSingleton<SceneSwitcher>.Instance.SwitchTo(IsSpecialScene ? NextScene : SceneSingleton<SceneSwitcher>.Instance.LastSceneName, false);
     }
 }

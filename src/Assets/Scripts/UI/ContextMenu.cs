@@ -30,7 +30,7 @@ public class ContextMenu : MonoBehaviour
             menuItems = new List<GameObject>();
         }
         Clear();
-        var newPosition = ((MonoBehaviour)state).gameObject.transform.position;
+        var newPosition = state.gameObject.transform.position;
         transform.position = new Vector3(newPosition.x, newPosition.y, 0);
 
         int correctTasksCount = state.Tasks.Count;

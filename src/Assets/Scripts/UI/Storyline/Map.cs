@@ -56,7 +56,7 @@ public class Map : MonoBehaviour
     }
 
     SceneSingleton<StorylineManager>.Instance.SelectLevel(SelectedLevel.GetStorylineLevel());
-    SceneSingleton<SceneSwitcher>.Instance.SwitchTo((string)SelectedLevel.GetStorylineLevel().LevelScene, true);
+    SceneSingleton<SceneSwitcher>.Instance.SwitchTo(SelectedLevel.GetStorylineLevel().LevelScene, true);
   }
 
   public void OnEnable()

@@ -23,8 +23,8 @@ public class MapBackground : MonoBehaviour
 
   public void SetPosition(Vector2 position)
   {
-    float currentWidth = (_scrollRect.transform as RectTransform).rect.width;
-    float currentHeight = (_scrollRect.transform as RectTransform).rect.height;
+    float currentWidth = _scrollRect.rect.width;
+    float currentHeight = _scrollRect.rect.height;
 
     transform.position = new Vector3((_spriteWidth - currentWidth / 100f) / 2f - position.x * (_spriteWidth - currentWidth / 100f),
        (_spriteHeight - currentHeight / 100f) / 2f - position.y * (_spriteHeight - currentHeight / 100f),
