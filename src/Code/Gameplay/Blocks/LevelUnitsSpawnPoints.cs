@@ -102,7 +102,7 @@ public class LevelUnitsSpawnPoints : TriggeredBehaviour
 
         RefreshAvailableSpawnPoints();
 
-        _SpawnCoroutine = StartCoroutine(PerformTransition());
+        _SpawnCoroutine = StartCoroutine(SpawnObjects());
 
         if (SceneSingleton<GameEventDispatcher>.Instance != null)
         {
@@ -171,7 +171,7 @@ public class LevelUnitsSpawnPoints : TriggeredBehaviour
         }
     }
 
-    private IEnumerator PerformTransition()
+    private IEnumerator SpawnObjects()
     {
         if(!isRunning)
         {
