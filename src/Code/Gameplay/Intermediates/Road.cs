@@ -200,10 +200,10 @@ public class Road : MonoBehaviour
         return GetDistanceAndFillPath(startPoint, endPoint, false, ref path);
     }
 
-    public float GetDistanceAndFillPath(WaypointParameters startPoint1, WaypointParameters endPoint1, bool onlyNearestWaypoint, ref Stack<WaypointParameters> pathToFill, LevelObject restrictWayTo = null, bool ignoreBlocking = false)
+    public float GetDistanceAndFillPath(WaypointParameters startPosition, WaypointParameters endPosition, bool onlyNearestWaypoint, ref Stack<WaypointParameters> pathToFill, LevelObject restrictWayTo = null, bool ignoreBlocking = false)
     {
-        Waypoint startPoint = GetNearestWaypoint(startPoint1, false);
-        Waypoint endPoint = GetNearestWaypoint(endPoint1, onlyNearestWaypoint);
+        Waypoint startPoint = GetNearestWaypoint(startPosition, false);
+        Waypoint endPoint = GetNearestWaypoint(endPosition, onlyNearestWaypoint);
 
         if (startPoint == null || endPoint == null)
         {
@@ -283,7 +283,7 @@ public class Road : MonoBehaviour
         }
 
         pathToFill.Clear();
-        pathToFill.Push(endPoint1); // add exact end point
+        pathToFill.Push(endPosition); // add exact end point
         pathToFill.Push(endPoint.GetParameters());
         currentPoint = endPoint;
         while (currentPoint != startPoint)
@@ -291,7 +291,7 @@ public class Road : MonoBehaviour
             currentPoint = _dijkstraPointOrigin[currentPoint];
             pathToFill.Push(currentPoint.GetParameters());
         }
-        pathToFill.Push(startPoint1);
+        pathToFill.Push(startPosition);
 
         return _dijkstraDistances[endPoint];
     }
