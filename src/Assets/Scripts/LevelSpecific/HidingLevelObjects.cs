@@ -26,8 +26,7 @@ public class HidingLevelObjects : MonoBehaviour
         _showHiddenDropsBonuses = new HashSet<ShowHiddenDropsBonus>();
         OwnLevelObject = this.GetComponent<LevelObject>();
         OwnRenderers = new List<SpriteRenderer>();
-        List<SpriteRenderer> renders = new List<SpriteRenderer>(GetComponentsInChildren<SpriteRenderer>());
-        foreach (SpriteRenderer rend in renders)
+        foreach (SpriteRenderer rend in GetComponentsInChildren<SpriteRenderer>())
         {
             if (rend.sortingLayerName == "LevelObjects")
             {
