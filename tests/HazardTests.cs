@@ -98,7 +98,7 @@ public class HazardTests
     {
         // From (-3,0) the tree's working point (3,3) is 6.7 away straight and 9 along the road.
         using var game = new Game("Level03");
-        SetField(Host.Find("Templates/Gangster").GetComponent<StateSeekengEnemy>(), "LineOfSightRadius", radius);
+        SetField(Host.Find("Templates/Gangster").GetComponent<StateSeekingEnemy>(), "LineOfSightRadius", radius);
         game.Do("wait 1", "mouse 0 0 click", "wait 3", "mouse 0 0 click", "wait 3.1");
         Assert.Equal("Seeking", State(Robber));
         Assert.Equal(seen, Lo("LevelObjects/Tree").GetNearestWorkingPoint(Lo(Robber), "Damaging") == null);

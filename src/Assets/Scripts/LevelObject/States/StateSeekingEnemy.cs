@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class StateSeekengEnemy : WorkerRunningState
+public class StateSeekingEnemy : WorkerRunningState
 {
     // Дальность "радиуса обрнаружения".
     [SerializeField]
