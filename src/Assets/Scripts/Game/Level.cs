@@ -325,7 +325,7 @@ public class Level : MonoBehaviour {
 	{
 		var resourceProduction = 0;
 		foreach (var levelObject in _LevelObjects) {
-			var dropsToProduce = levelObject.GetProducigDrops ();
+			var dropsToProduce = levelObject.GetProducingDrops ();
 			if (dropsToProduce != null) {
 				foreach (var drop in dropsToProduce) {
 					if (drop.Name == resourceType && drop.CountType != DropCountType.PercentOfProduction) {

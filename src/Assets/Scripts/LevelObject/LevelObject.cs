@@ -237,7 +237,7 @@ public class LevelObject : MonoBehaviour, IOnLevelMouseHandler
 
     #region Drops
 
-    public List<DropToProduce> GetProducigDrops()
+    public List<DropToProduce> GetProducingDrops()
     {
         StateProducingDrops producing = GetStateComponentByType<StateProducingDrops>();
         return producing != null ? producing.GetDropsToProduce() : null;
