@@ -52,7 +52,7 @@ public class Level : MonoBehaviour {
 
 	private float charmedTime;
 	private bool complete;
-	private AudioData compleAudioData;
+	private AudioData completeAudioData;
 	private List<InventoryItem> _gatheredInventoryItems;
 
 	private List<GatheredLevelDrop> _gatheredDrops;
@@ -404,7 +404,7 @@ public class Level : MonoBehaviour {
 	{
 		if(SceneSingleton<AudioManager>.Instance != null)
 		{
-			SceneSingleton<AudioManager>.Instance.PlaySound (compleAudioData);
+			SceneSingleton<AudioManager>.Instance.PlaySound (completeAudioData);
 		}
 		ContextMenu.HideTooltip ();
 			
@@ -633,7 +633,7 @@ public class Level : MonoBehaviour {
 	private void Init()
 	{
 		_levelTimeBonuses = new HashSet<LevelTimeBonus>();
-		compleAudioData = Resources.Load<AudioData>("LevelComplete");
+		completeAudioData = Resources.Load<AudioData>("LevelComplete");
 
 
 		charmedAchievement = Resources.Load<Achievement>("Achievement64");
