@@ -48,7 +48,7 @@ public class Level : MonoBehaviour {
 	private DialogManager _DialogUI;
 
 	private HashSet<OnLevelBonuses> _onLevelBonuses;
-	private HashSet<LevelUnitsSpawnPoints> _spawnPointses;
+	private HashSet<LevelUnitsSpawnPoints> _spawnPoints;
 
 	private float charmedTime;
 	private bool complete;
@@ -590,17 +590,17 @@ public class Level : MonoBehaviour {
 
 	public void AddSpawnPoints(LevelUnitsSpawnPoints levelUnitsSpawnPoints)
 	{
-		_spawnPointses.Add(levelUnitsSpawnPoints);
+		_spawnPoints.Add(levelUnitsSpawnPoints);
 	}
 
 	public void RemoveSpawnPoints(LevelUnitsSpawnPoints levelUnitsSpawnPoints)
 	{
-		_spawnPointses.Remove(levelUnitsSpawnPoints);
+		_spawnPoints.Remove(levelUnitsSpawnPoints);
 	}
 
 	public bool HasSpawnPoints()
 	{
-		return _spawnPointses.Count > 0;
+		return _spawnPoints.Count > 0;
 	}
 
 	public void AddOnLevelBonus(OnLevelBonuses onLevelBonuses)
@@ -646,7 +646,7 @@ public class Level : MonoBehaviour {
 		charmedTime = 0;
 
 		_onLevelBonuses = new HashSet<OnLevelBonuses>();
-		_spawnPointses = new HashSet<LevelUnitsSpawnPoints>();
+		_spawnPoints = new HashSet<LevelUnitsSpawnPoints>();
 
 		_Instance = this;
 		_Started = false;
