@@ -94,17 +94,17 @@ public class StateProducingDrops : StateWithDrops
                 totalLength += 1;
             }
             float randomIndex = Random.Range(0, totalLength);
-            float cumaledValue = 0;
+            float cumulativeValue = 0;
             foreach (DropToProduce drop in DropsToProduce)
             {
-                if (randomIndex < (cumaledValue + 1) && randomIndex >= cumaledValue)
+                if (randomIndex < (cumulativeValue + 1) && randomIndex >= cumulativeValue)
                 {
                     dropsToProduce.Add(drop);
                     break;
                 }
                 else
                 {
-                    cumaledValue++;
+                    cumulativeValue++;
                 }
             }
         }
