@@ -21,7 +21,7 @@ public class StateProducingDrops : StateWithDrops
 
     private Coroutine _generateCoroutine;
     private HashSet<ShowHiddenDropsBonus> _activeBonuses;
-    private HashSet<DropsSpeedUpBonus> _activeBonuses2;
+    private HashSet<DropsSpeedUpBonus> _activeSpeedUpBonuses;
     // The drop whose count gathered in earlier plays is taken off already.
     private DropToProduce _gatheredTakenOff;
 
@@ -161,12 +161,12 @@ public class StateProducingDrops : StateWithDrops
     private void RefreshTimer()
     {
         float countSpeedModifier = 1;
-        if (_activeBonuses2 == null)
+        if (_activeSpeedUpBonuses == null)
         {
-            _activeBonuses2 = new HashSet<DropsSpeedUpBonus>();
+            _activeSpeedUpBonuses = new HashSet<DropsSpeedUpBonus>();
         }
-        Level.Instance.GetActiveBonuses<DropsSpeedUpBonus>(LevelObject, ref _activeBonuses2);
-        foreach (DropsSpeedUpBonus bonus in _activeBonuses2)
+        Level.Instance.GetActiveBonuses<DropsSpeedUpBonus>(LevelObject, ref _activeSpeedUpBonuses);
+        foreach (DropsSpeedUpBonus bonus in _activeSpeedUpBonuses)
         {
             countSpeedModifier *= bonus.SpeedModifier;
         }
