@@ -201,8 +201,7 @@ public class StateProducingDrops : StateWithDrops
 
     private IEnumerator GenerateDrops()
     {
-        var wait = new WaitForSeconds(0.1f);
-        yield return wait;
+        yield return new WaitForSeconds(0.1f);
         SceneSingleton<GameEventDispatcher>.Instance.DispatchEvent(new GameEvent(GameEventType.LevelObjectDropsProduced, this));
         Drops.GenerateDrops();
         if (ProducingType == DropsType.Consistently)

@@ -85,8 +85,7 @@ public class StateSeekingEnemy : WorkerRunningState
     /// </summary>
     private IEnumerator StartSeeking()
     {
-        var wait = new WaitForSeconds(0.2f);
-        yield return wait;
+        yield return new WaitForSeconds(0.2f);
         if (isActiveAndEnabled && !_LevelObject.IsPathBlocked() && _TargetObject == null)
         {
             while (!RunToRandomPoint())
