@@ -85,9 +85,9 @@ public class Task
 			}
 		}
 
-		foreach (LevelObject gangster in _ghosts)
+		foreach (LevelObject ghost in _ghosts)
 		{
-			if (gangster.CurrentState is DamagingState && (gangster.CurrentState as DamagingState).Target == Owner)
+			if (ghost.CurrentState is DamagingState && (ghost.CurrentState as DamagingState).Target == Owner)
 			{
 				return false;
 			}
