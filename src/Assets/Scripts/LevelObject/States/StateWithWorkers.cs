@@ -113,7 +113,7 @@ public class StateWithWorkers : StateWaitingForWorkers
                 workersCount++;
             }
         }
-        float averageTime = (countModifier / workersCount);
+        float averageSpeedModifier = (countModifier / workersCount);
         float stateTimeModifier = TimeToComplete;
         if (_stateWithWorkersTimeBonuses == null)
         {
@@ -125,7 +125,7 @@ public class StateWithWorkers : StateWaitingForWorkers
             stateTimeModifier *= bonus.TimeModifier;
         }
         float reserveTime = CurrentTask.Workers.Count + CurrentTask.GetRemainWorkersCount() - WorkersArrived;
-        float value = stateTimeModifier * (1 + reserveTime) / averageTime;
+        float value = stateTimeModifier * (1 + reserveTime) / averageSpeedModifier;
 
         Timer.StartTimer(value, Timer.PercentPassed, OnTimerComplete);
         value -= value * Timer.PercentPassed;
