@@ -294,8 +294,7 @@ public class Level : MonoBehaviour {
 
 	public int GetResourceCount(GameObject resourcePrefab)
 	{
-		var resourceType = resourcePrefab.name;
-		return GetResourceCount(resourceType);
+		return GetResourceCount(resourcePrefab.name);
 	}
 
 	public AvailableLevelInventoryBonuses GetInventoryBonuses()

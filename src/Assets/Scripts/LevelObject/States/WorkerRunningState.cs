@@ -151,8 +151,7 @@ public class WorkerRunningState : LevelObjectState
                 currentSpeed *= speedUpWorkerBonus.GetSpeedModifier();
             }
             AnimationWithDirection.SetAnimatorAngle(LevelObject.LevelObjectAnimator, transform.position, Way.Peek().Position);
-            Vector3 pointTowards = Vector3.MoveTowards(transform.position, Way.Peek().Position, currentSpeed);
-            transform.position = pointTowards;
+            transform.position = Vector3.MoveTowards(transform.position, Way.Peek().Position, currentSpeed);
 
             if (NeedToCancelTask && CurrentAnimationIndex == 0 && _taskWorker != null)
             {
