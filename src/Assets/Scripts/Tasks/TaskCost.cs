@@ -36,13 +36,13 @@ public class TaskCost
 	
 	public Sprite GetIcon()
 	{
-		return (ResourcePrefab.GetComponentInChildren(typeof(IResource)) as IResource).ResourceIcon;
+		return ResourcePrefab.GetComponentInChildren<IResource>().ResourceIcon;
 	}
 
 	public int GetMinimalCountToShowInTooltip()
 	{
 		return ResourcePrefab != null
-			? (ResourcePrefab.GetComponentInChildren(typeof(IResource)) as IResource).MinimalCountToShowInTooltip
+			? ResourcePrefab.GetComponentInChildren<IResource>().MinimalCountToShowInTooltip
 			: 0;
 	}
 	
