@@ -19,7 +19,7 @@ public class RunningState : WorkerRunningState
     /// </summary>
     protected virtual void StartRunning()
     {
-        OnRunningCompleteHandler += new RunningCompleteDelegate(OnArrival);
+        OnRunningCompleteHandler += OnArrival;
         if (TargetPosition != null)
         {
             RunTo(TargetPosition.GetParameters());
