@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class StateSeekengEnemy : WorkerRunningState
+public class StateSeekingEnemy : WorkerRunningState
 {
     // Дальность "радиуса обрнаружения".
     [SerializeField]
@@ -85,8 +85,7 @@ public class StateSeekengEnemy : WorkerRunningState
     /// </summary>
     private IEnumerator StartSeeking()
     {
-        var wait = new WaitForSeconds(0.2f);
-        yield return wait;
+        yield return new WaitForSeconds(0.2f);
         if (isActiveAndEnabled && !_LevelObject.IsPathBlocked() && _TargetObject == null)
         {
             while (!RunToRandomPoint())

@@ -21,7 +21,7 @@ public class StateProducingDrops : StateWithDrops
 
     private Coroutine _generateCoroutine;
     private HashSet<ShowHiddenDropsBonus> _activeBonuses;
-    private HashSet<DropsSpeedUpBonus> _activeBonuses2;
+    private HashSet<DropsSpeedUpBonus> _activeSpeedUpBonuses;
     // The drop whose count gathered in earlier plays is taken off already.
     private DropToProduce _gatheredTakenOff;
 
@@ -94,17 +94,17 @@ public class StateProducingDrops : StateWithDrops
                 totalLength += 1;
             }
             float randomIndex = Random.Range(0, totalLength);
-            float cumaledValue = 0;
+            float cumulativeValue = 0;
             foreach (DropToProduce drop in DropsToProduce)
             {
-                if (randomIndex < (cumaledValue + 1) && randomIndex >= cumaledValue)
+                if (randomIndex < (cumulativeValue + 1) && randomIndex >= cumulativeValue)
                 {
                     dropsToProduce.Add(drop);
                     break;
                 }
                 else
                 {
-                    cumaledValue++;
+                    cumulativeValue++;
                 }
             }
         }
@@ -161,12 +161,12 @@ public class StateProducingDrops : StateWithDrops
     private void RefreshTimer()
     {
         float countSpeedModifier = 1;
-        if (_activeBonuses2 == null)
+        if (_activeSpeedUpBonuses == null)
         {
-            _activeBonuses2 = new HashSet<DropsSpeedUpBonus>();
+            _activeSpeedUpBonuses = new HashSet<DropsSpeedUpBonus>();
         }
-        Level.Instance.GetActiveBonuses<DropsSpeedUpBonus>(LevelObject, ref _activeBonuses2);
-        foreach (DropsSpeedUpBonus bonus in _activeBonuses2)
+        Level.Instance.GetActiveBonuses<DropsSpeedUpBonus>(LevelObject, ref _activeSpeedUpBonuses);
+        foreach (DropsSpeedUpBonus bonus in _activeSpeedUpBonuses)
         {
             countSpeedModifier *= bonus.SpeedModifier;
         }
@@ -201,8 +201,7 @@ public class StateProducingDrops : StateWithDrops
 
     private IEnumerator GenerateDrops()
     {
-        var wait = new WaitForSeconds(0.1f);
-        yield return wait;
+        yield return new WaitForSeconds(0.1f);
         SceneSingleton<GameEventDispatcher>.Instance.DispatchEvent(new GameEvent(GameEventType.LevelObjectDropsProduced, this));
         Drops.GenerateDrops();
         if (ProducingType == DropsType.Consistently)

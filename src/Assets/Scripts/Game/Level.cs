@@ -48,11 +48,11 @@ public class Level : MonoBehaviour {
 	private DialogManager _DialogUI;
 
 	private HashSet<OnLevelBonuses> _onLevelBonuses;
-	private HashSet<LevelUnitsSpawnPoints> _spawnPointses;
+	private HashSet<LevelUnitsSpawnPoints> _spawnPoints;
 
 	private float charmedTime;
 	private bool complete;
-	private AudioData compleAudioData;
+	private AudioData completeAudioData;
 	private List<InventoryItem> _gatheredInventoryItems;
 
 	private List<GatheredLevelDrop> _gatheredDrops;
@@ -294,8 +294,7 @@ public class Level : MonoBehaviour {
 
 	public int GetResourceCount(GameObject resourcePrefab)
 	{
-		var resourceType = resourcePrefab.name;
-		return GetResourceCount(resourceType);
+		return GetResourceCount(resourcePrefab.name);
 	}
 
 	public AvailableLevelInventoryBonuses GetInventoryBonuses()
@@ -325,7 +324,7 @@ public class Level : MonoBehaviour {
 	{
 		var resourceProduction = 0;
 		foreach (var levelObject in _LevelObjects) {
-			var dropsToProduce = levelObject.GetProducigDrops ();
+			var dropsToProduce = levelObject.GetProducingDrops ();
 			if (dropsToProduce != null) {
 				foreach (var drop in dropsToProduce) {
 					if (drop.Name == resourceType && drop.CountType != DropCountType.PercentOfProduction) {
@@ -404,7 +403,7 @@ public class Level : MonoBehaviour {
 	{
 		if(SceneSingleton<AudioManager>.Instance != null)
 		{
-			SceneSingleton<AudioManager>.Instance.PlaySound (compleAudioData);
+			SceneSingleton<AudioManager>.Instance.PlaySound (completeAudioData);
 		}
 		ContextMenu.HideTooltip ();
 			
@@ -590,17 +589,17 @@ public class Level : MonoBehaviour {
 
 	public void AddSpawnPoints(LevelUnitsSpawnPoints levelUnitsSpawnPoints)
 	{
-		_spawnPointses.Add(levelUnitsSpawnPoints);
+		_spawnPoints.Add(levelUnitsSpawnPoints);
 	}
 
 	public void RemoveSpawnPoints(LevelUnitsSpawnPoints levelUnitsSpawnPoints)
 	{
-		_spawnPointses.Remove(levelUnitsSpawnPoints);
+		_spawnPoints.Remove(levelUnitsSpawnPoints);
 	}
 
 	public bool HasSpawnPoints()
 	{
-		return _spawnPointses.Count > 0;
+		return _spawnPoints.Count > 0;
 	}
 
 	public void AddOnLevelBonus(OnLevelBonuses onLevelBonuses)
@@ -633,7 +632,7 @@ public class Level : MonoBehaviour {
 	private void Init()
 	{
 		_levelTimeBonuses = new HashSet<LevelTimeBonus>();
-		compleAudioData = Resources.Load<AudioData>("LevelComplete");
+		completeAudioData = Resources.Load<AudioData>("LevelComplete");
 
 
 		charmedAchievement = Resources.Load<Achievement>("Achievement64");
@@ -646,7 +645,7 @@ public class Level : MonoBehaviour {
 		charmedTime = 0;
 
 		_onLevelBonuses = new HashSet<OnLevelBonuses>();
-		_spawnPointses = new HashSet<LevelUnitsSpawnPoints>();
+		_spawnPoints = new HashSet<LevelUnitsSpawnPoints>();
 
 		_Instance = this;
 		_Started = false;
