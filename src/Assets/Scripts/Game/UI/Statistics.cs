@@ -193,8 +193,3 @@ public class Statistics : PopupWindow
     }
 
 }
-
-public class StatisticsIngredient : PopupWindow
-{
-    public List<StatisticsIngredientItem> Items;
-}

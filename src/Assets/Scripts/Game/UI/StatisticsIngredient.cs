@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class StatisticsIngredient : PopupWindow
+{
+    public List<StatisticsIngredientItem> Items;
+}
