@@ -65,19 +65,19 @@ public class Statistics : PopupWindow
         if (Level.Instance.GatheredInventoryItems.Count > 0)
         {
             Close();
-            var issuesIngredients = new Dictionary<string, List<InventoryItem>>();
+            var gatheredIngredients = new Dictionary<string, List<InventoryItem>>();
 
             foreach (var item in Level.Instance.GatheredInventoryItems)
             {
                 if (item.name.Contains("Ingredient"))
                 {
-                    if (!issuesIngredients.ContainsKey(item.name))
-                        issuesIngredients.Add(item.name, new List<InventoryItem>());
-                    issuesIngredients[item.name].Add(item);
+                    if (!gatheredIngredients.ContainsKey(item.name))
+                        gatheredIngredients.Add(item.name, new List<InventoryItem>());
+                    gatheredIngredients[item.name].Add(item);
                 }
             }
 
-            if (issuesIngredients.Count > 0)
+            if (gatheredIngredients.Count > 0)
             {
                 int index = 0;
                 foreach (var item in Ingredient.Items)
@@ -85,11 +85,11 @@ public class Statistics : PopupWindow
                        item.gameObject.SetActive(false);
                    }
 
-                foreach (var itemName in issuesIngredients.Keys)
+                foreach (var itemName in gatheredIngredients.Keys)
                 {
                     Ingredient.Items[index].gameObject.SetActive(true);
-                    Ingredient.Items[index]._Image.sprite = issuesIngredients[itemName][0].GetActiveSprite();
-                    Ingredient.Items[index]._Text.text = SceneSingleton<LocalizationManager>.Instance.GetString(issuesIngredients[itemName][0].LocaleName) + " (+"+issuesIngredients[itemName].Count +")";
+                    Ingredient.Items[index]._Image.sprite = gatheredIngredients[itemName][0].GetActiveSprite();
+                    Ingredient.Items[index]._Text.text = SceneSingleton<LocalizationManager>.Instance.GetString(gatheredIngredients[itemName][0].LocaleName) + " (+"+gatheredIngredients[itemName].Count +")";
                     index++;
                 }
                 Ingredient.Show();
@@ -97,19 +97,19 @@ public class Statistics : PopupWindow
             }
             else
             {
-                var issuesRunes = new Dictionary<string, List<InventoryItem>>();
+                var gatheredRunes = new Dictionary<string, List<InventoryItem>>();
 
                 foreach (var item in Level.Instance.GatheredInventoryItems)
                 {
                     if (item.name.Contains("Rune"))
                     {
-                        if (!issuesRunes.ContainsKey(item.name))
-                            issuesRunes.Add(item.name, new List<InventoryItem>());
-                        issuesRunes[item.name].Add(item);
+                        if (!gatheredRunes.ContainsKey(item.name))
+                            gatheredRunes.Add(item.name, new List<InventoryItem>());
+                        gatheredRunes[item.name].Add(item);
                     }
                 }
 
-                if (issuesRunes.Count > 0)
+                if (gatheredRunes.Count > 0)
                 {
                     int index = 0;
                     foreach (var item in Rune.Items)
@@ -117,11 +117,11 @@ public class Statistics : PopupWindow
                         item.gameObject.SetActive(false);
                     }
 
-                    foreach (var itemName in issuesRunes.Keys)
+                    foreach (var itemName in gatheredRunes.Keys)
                     {
                         Rune.Items[index].gameObject.SetActive(true);
-                        Rune.Items[index]._Image.sprite = issuesRunes[itemName][0].GetActiveSprite();
-                        Rune.Items[index]._Text.text = SceneSingleton<LocalizationManager>.Instance.GetString(issuesRunes[itemName][0].LocaleName);
+                        Rune.Items[index]._Image.sprite = gatheredRunes[itemName][0].GetActiveSprite();
+                        Rune.Items[index]._Text.text = SceneSingleton<LocalizationManager>.Instance.GetString(gatheredRunes[itemName][0].LocaleName);
                         index++;
                     }
                     Rune.Show();
@@ -146,18 +146,18 @@ public class Statistics : PopupWindow
         if (Level.Instance.GatheredInventoryItems.Count > 0)
         {
             Close();
-            var issuesTables = new Dictionary<string, List<InventoryItem>>();
+            var gatheredTables = new Dictionary<string, List<InventoryItem>>();
             foreach (var item in Level.Instance.GatheredInventoryItems)
             {
                 if (item.name.Contains("WoodenTable"))
                 {
-                    if (!issuesTables.ContainsKey(item.name))
-                        issuesTables.Add(item.name, new List<InventoryItem>());
-                    issuesTables[item.name].Add(item);
+                    if (!gatheredTables.ContainsKey(item.name))
+                        gatheredTables.Add(item.name, new List<InventoryItem>());
+                    gatheredTables[item.name].Add(item);
                 }
             }
 
-            if (issuesTables.Count > 0)
+            if (gatheredTables.Count > 0)
             {
                 int index = 0;
                 foreach (var item in WoodenTable.Items)
@@ -165,10 +165,10 @@ public class Statistics : PopupWindow
                     item.gameObject.SetActive(false);
                 }
 
-                foreach (var itemName in issuesTables.Keys)
+                foreach (var itemName in gatheredTables.Keys)
                 {
                     WoodenTable.Items[index].gameObject.SetActive(true);
-                    WoodenTable.Items[index]._Image.sprite = issuesTables[itemName][0].GetActiveSprite();
+                    WoodenTable.Items[index]._Image.sprite = gatheredTables[itemName][0].GetActiveSprite();
                     WoodenTable.Items[index]._Text.text = string.Empty;
                     index++;
                 }
