@@ -145,8 +145,8 @@ public class MapDialogManager : DialogManager
         //Quick dirty Hack
         //if level dialog has levelLockTrigger, it won't show on map
 
-        bool noCondition = dlg.Triggers.Any(x => x is LevelUnlockedTrigger);
-        if (!noCondition)
+        bool hasUnlockTrigger = dlg.Triggers.Any(x => x is LevelUnlockedTrigger);
+        if (!hasUnlockTrigger)
         {
             SceneSingleton<GameEventDispatcher>.Instance.DispatchEvent(new GameEvent(GameEventType.DialogShow, dlg));
             dlg.Show();
