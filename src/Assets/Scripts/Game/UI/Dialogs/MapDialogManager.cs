@@ -81,11 +81,10 @@ public class MapDialogManager : DialogManager
 	/// <summary>
 	/// Sets the active dialog.
 	/// </summary>
-	/// <param name="storylineLevel">Level.</param>
-	private IEnumerator DelayedSet (StorylineLevel storylineLevel)
+	/// <param name="level">Level.</param>
+	private IEnumerator DelayedSet (StorylineLevel level)
 	{
 		yield return new WaitForSeconds (1f);
-		StorylineLevel level = storylineLevel;
 		if (!level.BonusLevel) {
 			if (Comics.IsShowing) {
 				activeDialog = MapLevelDialogs [level.LevelId - 1 - offset];
