@@ -52,8 +52,8 @@ public class Dialog : LevelMessage
 			layoutGroup.childForceExpandWidth = true;
 			child.GetComponent<Image>().type = Image.Type.Sliced;
 
-			Vector3 localPosition = ((RectTransform)child.transform).localPosition;
-			((RectTransform)child.transform).localPosition = new Vector3(localPosition.x, localPosition.y + 50, localPosition.z);
+			Vector3 localPosition = child.localPosition;
+			child.localPosition = new Vector3(localPosition.x, localPosition.y + 50, localPosition.z);
 
 			break;
 		}
