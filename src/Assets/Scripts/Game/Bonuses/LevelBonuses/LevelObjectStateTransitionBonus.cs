@@ -16,7 +16,7 @@ public class LevelObjectStateTransitionBonus : LevelBonus
     private bool ReadyToTransit;
 
     private HashSet<LevelObject> _levelObjects;
-    private HashSet<LevelObject> _levelObjects2;
+    private HashSet<LevelObject> _objectsOfType;
 
 
     public override void EnableBonus()
@@ -128,24 +128,24 @@ public class LevelObjectStateTransitionBonus : LevelBonus
         {
             if (ReadyToTransit || TimeToWaitBetweenTransitions <= float.Epsilon)
             {
-                if (_levelObjects2 == null)
+                if (_objectsOfType == null)
                 {
-                    _levelObjects2 = new HashSet<LevelObject>();
+                    _objectsOfType = new HashSet<LevelObject>();
                 }
                 foreach (PossibleStatesTransitionDescription transitionDescription in PossibleTransitions)
                 {
                     if (transitionDescription.IsLevelObjectAffected(targetLevelObject))
                     {
-                        Level.Instance.GetLevelObjectsOfType(transitionDescription.GetAffectedObjectType(), ref _levelObjects2);
-                        int levels = 0;
-                        foreach (LevelObject lo in _levelObjects2)
+                        Level.Instance.GetLevelObjectsOfType(transitionDescription.GetAffectedObjectType(), ref _objectsOfType);
+                        int eligibleCount = 0;
+                        foreach (LevelObject lo in _objectsOfType)
                         {
                             if (!lo.IsPathBlocked() || _allowBlocked)
                             {
-                                levels++;
+                                eligibleCount++;
                             }
                         }
-                        if (levels > transitionDescription.MinimumNotAffectedCount)
+                        if (eligibleCount > transitionDescription.MinimumNotAffectedCount)
                         {
                             if (transitionDescription.IsLevelObjectAffected(targetLevelObject))
                             {
