@@ -18,10 +18,10 @@ public class IncreaseBonusDurationBonus : BonusModificatorBonus
 		if (GetInventoryItem() != null && IncreaseModifiers != null && IncreaseModifiers.Count > 0) {
 			if (ProfileManager.GetCurrentProfile ().IsItemEquipped (GetInventoryItem ().GetItemType ()) && ProfileManager.GetCurrentProfile().GetInventoryItemCount(GetInventoryItem().GetItemType()) > 0)
 			{
-				int count = ProfileManager.GetCurrentProfile().GetInventoryItemGrade(GetInventoryItem().GetItemType()) - 1;
-			    count = Mathf.Clamp(count, 0, IncreaseModifiers.Count - 1);
+				int grade = ProfileManager.GetCurrentProfile().GetInventoryItemGrade(GetInventoryItem().GetItemType()) - 1;
+			    grade = Mathf.Clamp(grade, 0, IncreaseModifiers.Count - 1);
 
-				return IncreaseModifiers [count];
+				return IncreaseModifiers [grade];
 			} else {
 				return 0f;
 			}

@@ -30,8 +30,8 @@ public class LevelBonus : ScriptableObject
 
 	[SerializeField] private List<string> _infoTexts;
 
-	public string GetInfoText(int count) {
-		return _infoTexts [count-1];
+	public string GetInfoText(int grade) {
+		return _infoTexts [grade-1];
 	}
 
 	/// <summary>

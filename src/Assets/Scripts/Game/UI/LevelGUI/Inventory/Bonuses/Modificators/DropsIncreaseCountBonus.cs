@@ -16,10 +16,10 @@ public class DropsIncreaseCountBonus : ModificatorBonus
 		if (GetInventoryItem () != null && UpgradableDropCountModifier != null && UpgradableDropCountModifier.Count > 0) {
 			if (ProfileManager.GetCurrentProfile ().IsItemEquipped (GetInventoryItem ().GetItemType()) && ProfileManager.GetCurrentProfile().GetInventoryItemCount(GetInventoryItem().GetItemType()) > 0)
 			{
-				int count = ProfileManager.GetCurrentProfile().GetInventoryItemGrade(GetInventoryItem().GetItemType()) - 1;
-                count = Mathf.Clamp(count, 0, UpgradableDropCountModifier.Count - 1);
+				int grade = ProfileManager.GetCurrentProfile().GetInventoryItemGrade(GetInventoryItem().GetItemType()) - 1;
+                grade = Mathf.Clamp(grade, 0, UpgradableDropCountModifier.Count - 1);
 
-				return UpgradableDropCountModifier [count];
+				return UpgradableDropCountModifier [grade];
 			} else {
 				return 0f;
 			}

@@ -16,10 +16,10 @@ public class ReduceTaskCostBonus : ModificatorBonus
 		if (GetInventoryItem () != null && CostModifiers != null && CostModifiers.Count > 0) {
 			if (ProfileManager.GetCurrentProfile ().IsItemEquipped (GetInventoryItem ().GetItemType ()) && ProfileManager.GetCurrentProfile().GetInventoryItemCount(GetInventoryItem().GetItemType()) > 0)
 			{
-				int count = ProfileManager.GetCurrentProfile().GetInventoryItemGrade(GetInventoryItem().GetItemType()) - 1;
-                count = Mathf.Clamp(count, 0, CostModifiers.Count - 1);
+				int grade = ProfileManager.GetCurrentProfile().GetInventoryItemGrade(GetInventoryItem().GetItemType()) - 1;
+                grade = Mathf.Clamp(grade, 0, CostModifiers.Count - 1);
 
-				return CostModifiers [count];
+				return CostModifiers [grade];
 			} else {
 				return 0f;
 			}
