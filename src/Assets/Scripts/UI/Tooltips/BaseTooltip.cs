@@ -76,10 +76,10 @@ public class BaseTooltip : MonoBehaviour
             return;
 
         var _root = transform as RectTransform;
-        var aRect = transform.parent.transform as RectTransform;
+        var parentRect = transform.parent.transform as RectTransform;
         var pos = _root.localPosition;
-        var minPosition = aRect.rect.min - _root.rect.min;
-        var maxPosition = aRect.rect.max - _root.rect.max;
+        var minPosition = parentRect.rect.min - _root.rect.min;
+        var maxPosition = parentRect.rect.max - _root.rect.max;
 
         pos.x = Mathf.Clamp(_root.localPosition.x, minPosition.x + 100, maxPosition.x - 100);
         pos.y = Mathf.Clamp(_root.localPosition.y, minPosition.y + 100, maxPosition.y - 100);

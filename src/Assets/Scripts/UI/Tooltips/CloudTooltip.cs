@@ -43,7 +43,7 @@ public class CloudTooltip : TooltipLevelObject
     protected override void CheckBounds()
     {
         var _root = transform as RectTransform;
-        var aRect = transform.parent.transform as RectTransform;
+        var parentRect = transform.parent.transform as RectTransform;
         var pos = _root.localPosition;
         RectTransform cloud = null;
         for (int i = 0; i < transform.childCount; i++)
@@ -61,8 +61,8 @@ public class CloudTooltip : TooltipLevelObject
                 break;
             }
         }
-        var minPosition = aRect.rect.min - cloud.rect.min;
-        var maxPosition = aRect.rect.max - cloud.rect.max;
+        var minPosition = parentRect.rect.min - cloud.rect.min;
+        var maxPosition = parentRect.rect.max - cloud.rect.max;
 
         pos.x = Mathf.Clamp(_root.localPosition.x, minPosition.x, maxPosition.x);
         pos.y = Mathf.Clamp(_root.localPosition.y, minPosition.y, maxPosition.y);
