@@ -78,15 +78,15 @@ public class AutoTaskBonus : ModificatorBonus
 	/// <param name="targetLevelObject">Target level object.</param>
 	private IEnumerator PerformTask(LevelObject targetLevelObject)
 	{
-		string CurrentLevelObjectsStateName = targetLevelObject.CurrentStateName;
+		string startStateName = targetLevelObject.CurrentStateName;
 
 		WaitForSeconds wait = new WaitForSeconds(TimeDelay);
 
-		while (IsActive() && CurrentLevelObjectsStateName == targetLevelObject.CurrentStateName)
+		while (IsActive() && startStateName == targetLevelObject.CurrentStateName)
 		{
 			yield return wait;
 
-			if (CurrentLevelObjectsStateName == targetLevelObject.CurrentStateName && Level.Instance != null)
+			if (startStateName == targetLevelObject.CurrentStateName && Level.Instance != null)
 			{
 				Level.Instance.TaskManager.AddTask(targetLevelObject, targetLevelObject.CurrentState.Tasks[0]);
 			}
