@@ -1,8 +1,6 @@
-using UnityEngine;
-using UnityEngine.UI;
+using System.Collections.Generic;
 
-public class StatisticsIngredientItem : MonoBehaviour
+public class StatisticsIngredient : PopupWindow
 {
-    public Image _Image;
-    public Text _Text;
+    public List<StatisticsIngredientItem> Items;
 }
