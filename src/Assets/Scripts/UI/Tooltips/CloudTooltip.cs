@@ -28,7 +28,7 @@ public class CloudTooltip : TooltipLevelObject
         {
             StopCoroutine(hideCoroutine);
         }
-        CloudAnimator.Play(AnimatorStringsHashesCache.GetStringHash("Appear"), 0);
+        CloudAnimator.Play(1809480452, 0);
     }
 
     public override void Hide()
