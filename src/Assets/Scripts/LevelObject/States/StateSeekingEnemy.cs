@@ -55,7 +55,7 @@ public class StateSeekingEnemy : WorkerRunningState
         {
             _TargetObject.FreeWorkingPoints();
         }
-        if (_TargetObject != null && Vector3.Distance(transform.position, _TargetObject.GetNearestWorkingPoint(LevelObject, GetNextState().GetStateName()).Position) < 0.6f)
+        if (_TargetObject != null && Vector3.Distance(transform.position, _TargetObject.GetNearestWorkingPoint(LevelObject, GetNextState().GetStateName()).Position) < Road.NearestPointDistance)
         {
             var affectedTargets = new List<PossibleStatesTransitionDescription>();
             foreach (var possibleTarget in PossibleTargets)
