@@ -111,7 +111,7 @@ public class Map : MonoBehaviour
   {
     if (!animated)
     {
-      Flag.position = ((levelButton.transform as RectTransform).position);
+      Flag.position = levelButton.transform.position;
       Scroll.horizontalNormalizedPosition = Mathf.Clamp((levelButton.transform.GetComponent<RectTransform>().anchoredPosition.x + Scroll.content.rect.width / 2 - (transform as RectTransform).rect.width / 2)
         / (Scroll.content.rect.width - (transform as RectTransform).rect.width), 0, 1);
       Scroll.verticalNormalizedPosition = Mathf.Clamp((levelButton.transform.GetComponent<RectTransform>().anchoredPosition.y + Scroll.content.rect.height/2 - (transform as RectTransform).rect.height / 2)
