@@ -118,7 +118,8 @@ public class Road : MonoBehaviour
     public void GetRandomPath(WaypointParameters startPosition, LevelObject restrictWayTo, ref Stack<WaypointParameters> pathToFill)
     {
         Waypoint currentWaypoint = null;
-        while (currentWaypoint == null || (IsWaypointBlocked(currentWaypoint) && AllWaypoints.Exists(waypoint => !IsWaypointBlocked(waypoint))))
+        bool anyWaypointOpen = AllWaypoints.Exists(waypoint => !IsWaypointBlocked(waypoint));
+        while (currentWaypoint == null || (IsWaypointBlocked(currentWaypoint) && anyWaypointOpen))
         {
             currentWaypoint = AllWaypoints[Random.Range(0, AllWaypoints.Count)];
         }
